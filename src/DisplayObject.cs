@@ -14,7 +14,7 @@ public abstract class DisplayObject {
 	
 	public DisplayObject() {
 		scale = Vector2.one;
-		AnchorFlag = AnchorPointFlag.Mid;
+		anchorFlag = AnchorPointFlag.Mid;
 		ScaleMode = global::ScaleMode.ScreenFactor;
 		colour = Color.white;
 	}

@@ -322,7 +322,7 @@ public class GUIWrapper : DisplayObject {
         GUIUtility.ScaleAroundPivot(Scale, pivot);
 
         // Draws only on Repaint. Layout and input passes still run the input checks and the label.
-        if(UnityEngine.Event.current.type.Equals(EventType.Repaint)) {
+        if(UnityEngine.Event.current.type.Equals(UnityEngine.EventType.Repaint)) {
             if(!renderMaterial) {
                 renderMaterial = Resources.Load<Material>("Materials/Texture2D");
             }

@@ -63,7 +63,7 @@ public static class JsonExtension
 	      // repeated key keeps the last value.
 	      if (s2.Length == 2)
 	      {
-	          dict[s2[0]] = s2[1];
+	          dict[s2[0].Trim()] = s2[1].Trim();
 	      }
 	  }
 	  

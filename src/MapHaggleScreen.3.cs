@@ -1,3 +1,4 @@
+using static Screen;
 using UnityEngine;
 using System.Collections.Generic;
 

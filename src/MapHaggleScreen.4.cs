@@ -242,7 +242,7 @@ public partial class MapHaggleScreen : BaseScreen
 
         // An ending replaces every other view; the menu or highscore overlay is still drawn after
         // it.
-        if (endState != EndGameType.NONE)
+        if (endState != EndState.None)
         {
             DrawEnding();
         }
@@ -330,7 +330,7 @@ public partial class MapHaggleScreen : BaseScreen
         {
             DrawMenu();
         }
-        else if (highscoreWindow != null && endState == EndGameType.NONE)
+        else if (highscoreWindow != null && endState == EndState.None)
         {
             highscoreWindow.Render();
         }
@@ -371,7 +371,7 @@ public partial class MapHaggleScreen : BaseScreen
                 // Move time from Haggle cards, meaning lower the time away and the pay back time
                 for (i = 0; i < incomeCards[0].Count; i++)
                 {
-                    if (incomeCards[0][i].colour != (int)IntroBuilding.ObjectType.Investment)
+                    if (incomeCards[0][i].colour != BELEGGEN)
                         incomeCards[0][i].investments++;
                 }
 
@@ -707,7 +707,7 @@ public partial class MapHaggleScreen : BaseScreen
 
         totalProfitLoss += EventManager.Instance.TotalEventMoney;
 
-        if (GameManager.Instance.Player.GetDifficulty > Difficulty.EASY)
+        if (GameManager.Instance.Player.GetDifficulty > Difficulty.Easy)
         {
             // The year's last tick (TickCount % 12 == 11) is when status costs fall due; that
             // applies above easy only, and only then are they taken off.
@@ -803,7 +803,7 @@ public partial class MapHaggleScreen : BaseScreen
             // Add the status costs and the tax cost
             if (!TutorialManager.Instance.IsActive)
             {
-                if (GameManager.Instance.Player.GetDifficulty > Difficulty.EASY)
+                if (GameManager.Instance.Player.GetDifficulty > Difficulty.Easy)
                 {
                     if (i == statusCostsPos)
                     {
@@ -889,7 +889,7 @@ public partial class MapHaggleScreen : BaseScreen
     {
         // Check insurance
         if ((selectedCard.colour == 1 && offeredMoney >= INSURANCE_MINIMUM_AMOUNT) 
-            && !offerInsurance && GameManager.Instance.Player.GetDifficulty >= Difficulty.MEDIUM)
+            && !offerInsurance && GameManager.Instance.Player.GetDifficulty >= Difficulty.Normal)
         {
             // If the investment is an edit only ask if we changed the money
             if ((editHaggle && startMoney != offeredMoney) || (editHaggle && !selectedCard.Insured) || !editHaggle)
@@ -909,7 +909,7 @@ public partial class MapHaggleScreen : BaseScreen
 
         if (offerInsurance && withInsurance)
         {
-            selectedCard.ActivateInsurance();
+            selectedCard.ActivateInsurance(true);
             int money = Mathf.RoundToInt(offeredMoney * MarketManager.Instance.GetInsurance(selectedCard.colour, selectedCard.good));
             GameManager.Instance.Player.EditWealth(-money);
         }
@@ -994,7 +994,7 @@ public partial class MapHaggleScreen : BaseScreen
         // Remove the insurance if the selected card had one
         selectedCard.ActivateInsurance(false);
 
-        if (selectedCard.colour != (int)IntroBuilding.ObjectType.Investment)
+        if (selectedCard.colour != BELEGGEN)
         {
             // The card is removed from every slot it might sit in, because its position depends on
             // how far it has already moved.
@@ -1011,7 +1011,7 @@ public partial class MapHaggleScreen : BaseScreen
         if (returnMoney)
         {
             SoundManager.Instance.PlaySound("geld_afhalen_stop");
-            if (selectedCard.colour != (int)IntroBuilding.ObjectType.Investment)
+            if (selectedCard.colour != BELEGGEN)
                 money = removeHaggle ? selectedCard.money : Mathf.RoundToInt(selectedCard.money * 0.9f);
             else
                 money = selectedCard.ownPay * selectedCard.CurrentStockValue;
@@ -1250,7 +1250,7 @@ public partial class MapHaggleScreen : BaseScreen
     public int CardDie(NetworkCard card, int time)
     {
         // Investment cards are hit only by events for the current month (time 0).
-        if (card.colour == (int)IntroBuilding.ObjectType.Investment && time != 0)
+        if (card.colour == BELEGGEN && time != 0)
             return 0;
 
         int money = 0;

@@ -93,7 +93,7 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void CalcIncomeTax()
 	{
-		if (TutorialManager.Instance.IsActive || GameManager.Instance.Player.GetDifficulty < DifficultyLevel.Normal)
+		if (TutorialManager.Instance.IsActive || GameManager.Instance.Player.GetDifficulty < Difficulty.Normal)
 		{
 			return;
 		}
@@ -251,7 +251,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			this.UpdateSliderPosition();
 			// The grab area is three times the thumb's size, centred on it, so the small thumb is
 			// easy to catch.
-			if (this.dragCard == null && this.scrollState == 0 && this.miniScrollState == 0 && InputWrapper.InputHold && new Rect(this.slideThumb.lastDrawRect.x - this.slideThumb.lastDrawRect.width * 0.75f, this.slideThumb.lastDrawRect.y - this.slideThumb.lastDrawRect.height * 0.75f, this.slideThumb.lastDrawRect.width * 3f, this.slideThumb.lastDrawRect.height * 3f).Contains(InputWrapper.InputPosition))
+			if (this.dragCard == null && this.scrollState == 0 && this.miniScrollState == 0 && InputWrapper.InputHold && new Rect(this.slideThumb.lastDrawRect.x - this.slideThumb.lastDrawRect.width * 1f, this.slideThumb.lastDrawRect.y - this.slideThumb.lastDrawRect.height * 1f, this.slideThumb.lastDrawRect.width * 3f, this.slideThumb.lastDrawRect.height * 3f).Contains(InputWrapper.InputPosition))
 			{
 				this.slideMoney = true;
 			}
@@ -726,7 +726,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			this.UpdateMainMenu();
 			return;
 		}
-		if (this.highscoreWindow != null && this.endState == MapHaggleScreen.EndState.NONE)
+		if (this.highscoreWindow != null && this.endState == MapHaggleScreen.EndState.None)
 		{
 			if (this.highscoreWindow.Update())
 			{
@@ -734,12 +734,12 @@ public partial class MapHaggleScreen : BaseScreen {
 			}
 			return;
 		}
-		if (this.karel.Active && !this.showPasstime && this.menuState == MapHaggleScreen.MenuState.NONE && !TutorialManager.Instance.IsActive && this.endState == MapHaggleScreen.EndState.NONE)
+		if (this.karel.Active && !this.showPasstime && this.menuState == MapHaggleScreen.MenuState.None && !TutorialManager.Instance.IsActive && this.endState == MapHaggleScreen.EndState.None)
 		{
 			this.karel.Update();
 			return;
 		}
-		if (this.endState != MapHaggleScreen.EndState.NONE)
+		if (this.endState != MapHaggleScreen.EndState.None)
 		{
 			this.UpdateEnding();
 			return;
@@ -748,12 +748,12 @@ public partial class MapHaggleScreen : BaseScreen {
 		{
 			if (this.yes.PressedScaled(2f, 2f))
 			{
-				this.ActivateNewGame(true);
+				this.ActivateNewGame(false);
 				SoundManager.Instance.PlaySound("interface_click");
 			}
 			else if (this.no.PressedScaled(2f, 2f))
 			{
-				this.ActivateNewGame(false);
+				this.ActivateNewGame(true);
 				SoundManager.Instance.PlaySound("interface_click");
 			}
 			return;
@@ -839,7 +839,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			{
 				return;
 			}
-			if (this.menuState == MapHaggleScreen.MenuState.NONE)
+			if (this.menuState == MapHaggleScreen.MenuState.None)
 			{
 				if (!this.showMenu)
 				{

@@ -283,7 +283,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	/// </summary>
 	private void UpdateStatusCosts(bool newGame = false) {
 		if (!newGame) {
-			if (GameManager.Instance.TickCount % 12 != 11 || GameManager.Instance.Player.GetDifficulty < PlayerStats.Difficulty.Normal) {
+			if (GameManager.Instance.TickCount % 12 != 11 || GameManager.Instance.Player.GetDifficulty < Difficulty.Normal) {
 				return;
 			}
 			if (GameManager.Instance.Date.Year == 1594) {

@@ -281,8 +281,8 @@ public partial class MapHaggleScreen : BaseScreen {
 				networkPeople[playerCards[i].colour][playerCards[i].good].Render(new Vector2(pos, Screen.SCREEN_SIZE.y - 155 + Screen.SCREEN_OFFSET_FACTOR.y), 
 				                                                                 new Rect(-Screen.SCREEN_OFFSET_FACTOR.x - 100, -Screen.SCREEN_OFFSET_FACTOR.y - 100, Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2 + 100,Screen.HEIGHT + Screen.SCREEN_OFFSET_FACTOR.y * 2 + 200));
 				
-				GUIWrapper.Label(new Rect(drawable.lastDrawRect.x + 23, drawable.lastDrawRect.y + drawable.size.y - 25,100,40),playerCards[i].payTime.ToString(),1.3f);
-				GUIWrapper.Label(new Rect(drawable.lastDrawRect.x + 55, drawable.lastDrawRect.y + 7,200,40),playerCards[i].OfferMoney + ",-",1.2f);
+				GUIWrapper.Label(new Rect(drawable.lastDrawRect.x + 23, drawable.lastDrawRect.y + drawable.size.y - 25,100,40),playerCards[i].payTime.ToString(),1.2f);
+				GUIWrapper.Label(new Rect(drawable.lastDrawRect.x + 55, drawable.lastDrawRect.y + 7,200,40),playerCards[i].OfferMoney + ",-",1.3f);
 			}
 		}
 		for(int i = 0; i < currentPlayedCards.Count; i++)
