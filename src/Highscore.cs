@@ -13,7 +13,7 @@ public class Highscore : MonoBehaviour
 		get{ return instance;}
 	}
 	
-	const string HIGHSCORE_URL = "http://203.0.113.10:8888/ScoreEngine/highscores.php";
+	static string HIGHSCORE_URL { get { return System.Environment.GetEnvironmentVariable("HIGHSCORE_URL") ?? "http://127.0.0.1:8888/ScoreEngine/highscores.php"; } }
 	
 	void Awake()
 	{

@@ -773,13 +773,13 @@ public partial class MapHaggleScreen : BaseScreen
 
         // Now the status costs and the tax cost
         int currentMonth = GameManager.Instance.TickCount % 12;
-        // Costs at the year's end fall (11 - month) slots ahead; tax for May falls (5 - month)
-        // slots ahead, wrapping round. At month 7, tax lands in slot 10.
+        // Costs at the year's end fall (11 - month) slots ahead; tax for May falls (4 - month)
+        // slots ahead, wrapping round. At month 7, tax lands in slot 9.
         int statusCostsPos = 11 - currentMonth;
         if (statusCostsPos < 0)
             statusCostsPos = 12 + statusCostsPos;
 
-        int taxCostPos = 5 - currentMonth; // Pay tax in may
+        int taxCostPos = 4 - currentMonth; // Pay tax in may
         if (taxCostPos < 0)
             taxCostPos = 12 + taxCostPos;
 

@@ -105,9 +105,9 @@ public partial class MapHaggleScreen : BaseScreen {
 				GameManager.Instance.Player.IncreaseIncome((int)current.colour, expectedPayOff);
 			}
 		}
-		// Tax is settled once a year, at month 5 of each 12-tick cycle; income gathered before
+		// Tax is settled once a year, in May (tick 4 of each 12-tick cycle); income gathered before
 		// that is summed per colour above. Stocks (colour 2) are not taxed as income.
-		if (GameManager.Instance.TickCount % 12 == 5)
+		if (GameManager.Instance.TickCount % 12 == 4)
 		{
 			if (!this.hadTutorialTax)
 			{

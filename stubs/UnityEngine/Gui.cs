@@ -135,7 +135,8 @@ namespace UnityEngine
                 maxX = Math.Max(maxX, p.x); maxY = Math.Max(maxY, p.y);
             }
             item.Rect = new Rect(minX, minY, maxX - minX, maxY - minY);
-            EngineLoop.DrawList.Add(item);
+            // A texture of no area shows nothing; a label's text shows past its rect.
+            if (item.Text != null || (item.Rect.width >= 0.5f && item.Rect.height >= 0.5f)) { EngineLoop.DrawList.Add(item); }
         }
     }
 
