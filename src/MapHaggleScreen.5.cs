@@ -48,7 +48,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	{
 		this.outgoCards[(int)card.payTime].Remove(card);
 		this.playerCards.Remove(card);
-		GameManager.Instance.Player.Creditors.Remove(card);
+		GameManager.Instance.Player.RemoveCreditors(new System.Collections.Generic.List<NetworkCard> { card });
 		foreach (NetworkCard current in GameManager.Instance.Player.CalenderInvestments)
 		{
 			current.loaners.Remove(card);

@@ -90,14 +90,18 @@ public sealed class Scene : IDisposable
         return said;
     }
 
-    /// <summary>Presses pass-time and plays the month through: every counsellor message dismissed, the overview closed with yes. Returns the messages.</summary>
-    public List<string> PassMonth() {
+    /// <summary>Presses pass-time and plays the month through: every counsellor message dismissed, the overview closed with yes unless told not to. Returns the messages.</summary>
+    public List<string> PassMonth(bool closeOverview = true) {
         List<string> said = new List<string>();
         Click(new Rect(860, 112, 74, 60));
         for (int i = 0; i < 400; i++) {
             Run("wait 0.2");
             if (Counsellor != null) { said.AddRange(DismissCounsellor()); continue; }
-            if (Sprites("scherm_maand_overzicht").Count > 0 && Sprites("button_ja").Count > 0) { ClickSprite("button_ja"); continue; }
+            if (Sprites("scherm_maand_overzicht").Count > 0 && Sprites("button_ja").Count > 0) {
+                if (!closeOverview) { return said; }
+                ClickSprite("button_ja");
+                continue;
+            }
             if (Sprites("button_instellingen").Count > 0) { return said; }
         }
         throw new Exception("the month did not end:\n" + string.Join("\n", Draws));

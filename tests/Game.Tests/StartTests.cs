@@ -15,6 +15,15 @@ public class StartTests
         scene.Run("wait 2");
     }
 
+    /// <summary>A returning player's new game that skips the tutorial; the scene's prefs get a saved name first.</summary>
+    public static MapHaggleScreen NewGameWithoutTutorial(Scene scene, string difficulty = "Normal") {
+        File.WriteAllText(scene.Prefs, "string\tname\tBob\n");
+        PlayerPrefs.SetString("name", "Bob");
+        NewGame(scene, "Anna", difficulty);
+        scene.ClickSprite("button_ja");
+        return ScreenManager.Instance.GetScreen<MapHaggleScreen>();
+    }
+
     [Fact]
     public void StartShowsLogosThenTitleWithMusic() {
         using (var scene = new Scene()) {
