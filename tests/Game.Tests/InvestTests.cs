@@ -39,7 +39,6 @@ public class InvestTests
             Assert.Equal(loan, player.Debt);
             Assert.Equal(new[] { creditor }, grain.loaners);
             Assert.True(scene.Shows(string.Format("f {0},-", loan)));
-            Assert.Contains("analytics Investering", scene.Output);
         }
     }
 

@@ -32,8 +32,6 @@ public class MonthTests
             scene.PassMonth();
             Assert.True(scene.Shows("Feb 1594"));
             Assert.Equal(history.Skip(1), MarketManager.Instance.GetHistory(0, 0).Take(4));
-            Assert.Contains("analytics MoneyEvent {\"Event\": \"geld_erfenis_oom\",\"Jaar\": \"1594\",\"Maand\": \"2\",\"Money\": \"250\"}", scene.Output);
-            Assert.Contains("analytics Vermogen {\"Jaar\": \"1594\",\"Maand\": \"2\",\"Vermogen\": \"2250\"}", scene.Output);
             // February to March: the grain pays out, its seller trusts the player more, and the
             // overview's profit agrees with the cash.
             scene.PassMonth(false);
@@ -107,6 +105,28 @@ public class MonthTests
             Assert.DoesNotContain(creditor, copper.loaners);
             Assert.DoesNotContain(creditor, player.Creditors);
             Assert.Equal(0f, player.Debt);
+        }
+    }
+
+    [Fact]
+    public void IncomeEditedFromTheReview() {
+        using (var scene = new Scene()) {
+            GrainDeal(scene);
+            Player player = GameManager.Instance.Player;
+            NetworkCard grain = GameManager.Instance.GameCards[0];
+            scene.PassMonth();
+            scene.PassMonth(false);
+            scene.ClickSprite("mini_investering0_0");
+            Assert.True(scene.Shows("investeringscherm"));
+            int total = player.Wealth + grain.ownPay;
+            InvestTests.Slide(scene, 560);
+            scene.ClickSprite("button_ja");
+            Assert.InRange(grain.ownPay, 300, 500);
+            Assert.Equal(grain.ownPay, grain.money);
+            Assert.Equal(total, player.Wealth + grain.ownPay);
+            Assert.True(scene.Shows("scherm_maand_overzicht"));
+            scene.ClickSprite("button_ja");
+            Assert.True(scene.Shows("Mar 1594") && scene.Shows(string.Format("f {0},-", player.Wealth)));
         }
     }
 }

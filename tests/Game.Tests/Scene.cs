@@ -17,10 +17,12 @@ public sealed class Scene : IDisposable
     private readonly TextWriter oldOut = Console.Out, oldError = Console.Error;
     public readonly string Prefs;
 
-    public Scene(string prefs = null, string lang = "en_US.UTF-8") {
+    /// <summary>With no highscore server given, the game's requests go to a closed loopback port.</summary>
+    public Scene(string prefs = null, string lang = "en_US.UTF-8", string highscoreUrl = "http://127.0.0.1:9/ScoreEngine/highscores.php") {
         Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
         Environment.SetEnvironmentVariable("PLAYERPREFS", Prefs);
         Environment.SetEnvironmentVariable("LANG", lang);
+        Environment.SetEnvironmentVariable("HIGHSCORE_URL", highscoreUrl);
         Console.SetOut(output);
         Console.SetError(errors);
         Program.BuildScene();
