@@ -309,7 +309,6 @@ public partial class MapHaggleScreen : BaseScreen
         // bankrupt.
         if (!atStart && !suckerEnding)
             Highscore.Instance.PostHighscore();
-        LoadEndPlayers(atStart);
 
         // The sequence always starts with the farewell message, even when resuming at start.
         endState = EndState.Message;
@@ -329,6 +328,7 @@ public partial class MapHaggleScreen : BaseScreen
             // screens.
             MonkeyAnalytics.Instance.FlushEvents();
         }
+        LoadEndPlayers(atStart);
     }
 
     private void LoadEndPlayers(bool atStart)

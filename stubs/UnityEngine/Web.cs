@@ -16,13 +16,16 @@ namespace UnityEngine
     public class WWW
     {
         private static readonly HttpClient client = new HttpClient { Timeout = System.TimeSpan.FromSeconds(10) };
+        private static Task previous = Task.CompletedTask;
         private readonly Task<(string text, string error)> request;
 
+        /// <summary>Requests go out one after another, in the order they were made.</summary>
         public WWW(string url, WWWForm form) {
-            request = Post(url, form);
+            previous = request = Post(previous, url, form);
         }
 
-        private static async Task<(string, string)> Post(string url, WWWForm form) {
+        private static async Task<(string, string)> Post(Task before, string url, WWWForm form) {
+            await before;
             try {
                 using (HttpResponseMessage response = await client.PostAsync(url, new FormUrlEncodedContent(form.fields))) {
                     string body = await response.Content.ReadAsStringAsync();

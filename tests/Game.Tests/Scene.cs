@@ -81,10 +81,10 @@ public sealed class Scene : IDisposable
         Click(item.Rect);
     }
 
-    /// <summary>Dismisses the counsellor with its skip button, 612 units right of its text, as often as it speaks; returns what it said.</summary>
-    public List<string> DismissCounsellor() {
+    /// <summary>Dismisses the counsellor with its skip button, 612 units right of its text, as often as it speaks (or the times given); returns what it said.</summary>
+    public List<string> DismissCounsellor(int times = 50) {
         List<string> said = new List<string>();
-        for (DrawItem text; (text = CounsellorText) != null && said.Count < 50;) {
+        for (DrawItem text; (text = CounsellorText) != null && said.Count < times;) {
             said.Add(text.Text);
             Click(new Rect(text.Rect.x + 612, text.Rect.y - 33, 74, 60));
             Run("frames 2");
