@@ -19,8 +19,10 @@ public class InvestTests
             screen.UnlockCard(0, 1);
             scene.ClickSprite("button_investering0");
             scene.ClickSprite("investering0_0");
-            // The slider takes own money out of the cash; cancel gives it back.
-            Slide(scene, 651);
+            // The slider, grabbed up to a thumb's size left of and above it, takes own money out
+            // of the cash; cancel gives it back.
+            Rect thumb = scene.Sprites("button_slider_investering").Single().Rect;
+            scene.Run(string.Format("drag {0} {1} 651 {1}", thumb.x - 40, thumb.y - 40));
             Assert.Equal(1000, grain.ownPay);
             Assert.Equal(1000, player.Wealth);
             scene.ClickSprite("button_cancel_invest");

@@ -144,20 +144,34 @@ wait 0.3
 click 836 508
 wait 0.5";
 
-    /// <summary>Plays the tutorial and returns the steps it went through.</summary>
-    public static SortedSet<int> PlayTutorial(Scene scene) {
+    /// <summary>Plays the tutorial and returns the steps it went through, calling back after each line with the step.</summary>
+    public static SortedSet<int> PlayTutorial(Scene scene, System.Action<int> each = null) {
         SortedSet<int> steps = new SortedSet<int>();
         foreach (string line in TUTORIAL.Split('\n')) {
             scene.Run(line);
-            if (TutorialManager.Instance != null && TutorialManager.Instance.IsActive) { steps.Add(TutorialManager.Instance.TutorialIndex); }
+            if (TutorialManager.Instance != null && TutorialManager.Instance.IsActive) {
+                steps.Add(TutorialManager.Instance.TutorialIndex);
+                each?.Invoke(TutorialManager.Instance.TutorialIndex);
+            }
         }
         return steps;
     }
 
+    private static string Size(DrawItem item) { return Mathf.RoundToInt(item.Rect.width) + "x" + Mathf.RoundToInt(item.Rect.height); }
+
     [Fact]
     public void TutorialPlaysAllStepsAndSaves() {
         using (var scene = new Scene()) {
-            SortedSet<int> steps = PlayTutorial(scene);
+            // The creditor's card shows its months at 1.2 and its loan at 1.3 times, as outside the tutorial.
+            int cardsSeen = 0;
+            SortedSet<int> steps = PlayTutorial(scene, step => {
+                if (step == 18 && scene.Shows("crediteur0_0")) {
+                    Assert.Equal("120x48", Size(scene.Label(GameManager.Instance.GameCards[0].payTime.ToString())));
+                    Assert.Equal("260x52", Size(scene.Label(GameManager.Instance.GameCards[0].OfferMoney + ",-")));
+                    cardsSeen++;
+                }
+            });
+            Assert.True(cardsSeen > 0);
             Assert.Equal(Enumerable.Range(0, 32), steps);
             Assert.False(TutorialManager.Instance.IsActive);
             Assert.Equal(9, PlayerPrefs.GetInt("tickcount"));
