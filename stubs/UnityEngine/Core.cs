@@ -68,7 +68,7 @@ namespace UnityEngine
     public static class Time
     {
         /// <summary>Every frame lasts a fixed 1/30 s.</summary>
-        public const float FRAME = 1f / 30f;
+        private const float FRAME = 1f / 30f;
         public static float deltaTime { get { return FRAME; } }
         public static float realtimeSinceStartup { get; internal set; }
     }

@@ -5,7 +5,7 @@ using Xunit;
 public class InvestTests
 {
     /// <summary>Drags the money slider's thumb to the window x given.</summary>
-    public static void Slide(Scene scene, float x) {
+    internal static void Slide(Scene scene, float x) {
         Rect thumb = scene.Sprites("button_slider_investering").Single().Rect;
         scene.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {1}", thumb.x + 23, thumb.y + 23, x));
     }

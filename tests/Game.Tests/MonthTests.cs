@@ -6,7 +6,7 @@ using Xunit;
 public class MonthTests
 {
     /// <summary>A new game on the difficulty given with 1000 of own money in grain, which pays out every two months.</summary>
-    public static MapHaggleScreen GrainDeal(Scene scene, string difficulty = "Normal") {
+    internal static MapHaggleScreen GrainDeal(Scene scene, string difficulty = "Normal") {
         MapHaggleScreen screen = StartTests.NewGameWithoutTutorial(scene, difficulty);
         scene.ClickSprite("button_investering0");
         scene.ClickSprite("investering0_0");

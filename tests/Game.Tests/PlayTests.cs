@@ -145,7 +145,7 @@ click 836 508
 wait 0.5";
 
     /// <summary>Plays the tutorial and returns the steps it went through, calling back after each line with the step.</summary>
-    public static SortedSet<int> PlayTutorial(Scene scene, System.Action<int> each = null) {
+    internal static SortedSet<int> PlayTutorial(Scene scene, System.Action<int> each = null) {
         SortedSet<int> steps = new SortedSet<int>();
         foreach (string line in TUTORIAL.Split('\n')) {
             scene.Run(line);

@@ -6,7 +6,7 @@ using Xunit;
 public class StartTests
 {
     /// <summary>From the title screen: a new game as the named player on the difficulty given.</summary>
-    public static void NewGame(Scene scene, string name = "Anna", string difficulty = "Normal") {
+    internal static void NewGame(Scene scene, string name = "Anna", string difficulty = "Normal") {
         scene.Run("wait 5");
         scene.ClickSprite("button_groot");
         scene.Run("type " + name);
@@ -16,7 +16,7 @@ public class StartTests
     }
 
     /// <summary>A returning player's new game that skips the tutorial; the scene's prefs get a saved name first.</summary>
-    public static MapHaggleScreen NewGameWithoutTutorial(Scene scene, string difficulty = "Normal") {
+    internal static MapHaggleScreen NewGameWithoutTutorial(Scene scene, string difficulty = "Normal") {
         File.WriteAllText(scene.Prefs, "string\tname\tBob\n");
         PlayerPrefs.SetString("name", "Bob");
         NewGame(scene, "Anna", difficulty);
