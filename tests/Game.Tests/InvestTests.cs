@@ -10,6 +10,15 @@ public class InvestTests
         scene.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {1}", thumb.x + 23, thumb.y + 23, x));
     }
 
+    /// <summary>On the map: a bulk deal in the good given with 1000 of own money and, if asked, the first creditor in hand.</summary>
+    internal static void BulkDeal(Scene scene, int good, bool withCreditor = false) {
+        scene.ClickSprite("button_investering0");
+        scene.ClickSprite("investering0_" + good);
+        Slide(scene, 651);
+        if (withCreditor) { scene.Run("drag 76 570 640 410 1"); }
+        scene.ClickSprite("button_ja");
+    }
+
     [Fact]
     public void InvestWithOwnMoneyAndACreditorsLoan() {
         using (var scene = new Scene()) {

@@ -8,10 +8,7 @@ public class MonthTests
     /// <summary>A new game on the difficulty given with 1000 of own money in grain, which pays out every two months.</summary>
     internal static MapHaggleScreen GrainDeal(Scene scene, string difficulty = "Normal") {
         MapHaggleScreen screen = StartTests.NewGameWithoutTutorial(scene, difficulty);
-        scene.ClickSprite("button_investering0");
-        scene.ClickSprite("investering0_0");
-        InvestTests.Slide(scene, 651);
-        scene.ClickSprite("button_ja");
+        InvestTests.BulkDeal(scene, 0);
         return screen;
     }
 
@@ -79,11 +76,7 @@ public class MonthTests
             NetworkCard copper = GameManager.Instance.GameCards[6], creditor = GameManager.Instance.GameCards[1];
             screen.UnlockInvestment(0, 6);
             screen.UnlockCard(0, 1);
-            scene.ClickSprite("button_investering0");
-            scene.ClickSprite("investering0_6");
-            InvestTests.Slide(scene, 651);
-            scene.Run("drag 76 570 640 410 1");
-            scene.ClickSprite("button_ja");
+            InvestTests.BulkDeal(scene, 6, true);
             for (int month = 2; month < 5; month++) { scene.PassMonth(); }
             int cash = player.Wealth, interest = creditor.ExpectedPayBack;
             scene.PassMonth(false);

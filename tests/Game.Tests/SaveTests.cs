@@ -23,11 +23,7 @@ public class SaveTests
             MapHaggleScreen screen = StartTests.NewGameWithoutTutorial(scene);
             screen.UnlockCard(0, 1);
             screen.UnlockInvestment(2, 0);
-            scene.ClickSprite("button_investering0");
-            scene.ClickSprite("investering0_0");
-            InvestTests.Slide(scene, 651);
-            scene.Run("drag 76 570 640 410 1");
-            scene.ClickSprite("button_ja");
+            InvestTests.BulkDeal(scene, 0, true);
             scene.ClickSprite("button_investering2");
             scene.ClickSprite("investering2_0");
             scene.ClickSprite("button_koop_belegging");
