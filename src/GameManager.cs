@@ -159,13 +159,14 @@ public class GameManager : MonoBehaviour {
     }
 
 	/// <summary>
-	/// The order matters: cards load before offer money is recalculated, and the game ends on
-	/// December 1611 or negative wealth.
+	/// The order matters: cards load before offer money is recalculated, debt is summed from the
+	/// recalculated offers, and the game ends on December 1611 or negative wealth.
 	/// </summary>
 	public void LoadGame () {
 		Load ();
 		player.Load ();
         LoadOfferMoney();
+        player.UpdateDebt();
 		MarketManager.Instance.Load ();
         ScreenManager.Instance.GetScreen<MapHaggleScreen>().LoadTutorials();
         ScreenManager.Instance.GetScreen<MapHaggleScreen>().Load();

@@ -22,8 +22,9 @@ public partial class MapHaggleScreen : BaseScreen
 		
 		SoundManager.Instance.PlayMusic("ambient_met_muziek", 0.5f);
 		
-		// Reset on every activation so a previous game's end state does not carry over.
+		// Reset on every activation so a previous game's end state and month overview do not carry over.
 		endState = EndState.None;
+		showPasstime = false;
 	
 		// Initialise all network lists
 		incomeCards = new MyList<NetworkCard>[13];

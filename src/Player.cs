@@ -209,7 +209,7 @@ public class Player {
         UpdateDebt();
     }
 
-    private void UpdateDebt() {
+    public void UpdateDebt() {
         debt = 0.0f;
         foreach (NetworkCard creditor in creditors) {
             debt += creditor.OfferMoney;

@@ -78,6 +78,11 @@ public class EndingTests : IDisposable
             scene.Run("wait 2");
             Assert.True(scene.Shows("New game"));
             Assert.False(scene.Shows("Continue"));
+            // A new game opens on the plain map, not on the last game's month overview.
+            StartTests.NewGame(scene, "Anna", "Easy");
+            scene.ClickSprite("button_ja");
+            Assert.True(scene.Shows("Jan 1594"));
+            Assert.False(scene.Shows("scherm_maand_overzicht"));
         }
     }
 

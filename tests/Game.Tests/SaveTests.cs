@@ -23,12 +23,18 @@ public class SaveTests
             MapHaggleScreen screen = StartTests.NewGameWithoutTutorial(scene);
             screen.UnlockCard(0, 1);
             screen.UnlockInvestment(2, 0);
-            InvestTests.BulkDeal(scene, 0, true);
+            InvestTests.BulkDeal(scene, 0);
             scene.ClickSprite("button_investering2");
             scene.ClickSprite("investering2_0");
             scene.ClickSprite("button_koop_belegging");
             scene.ClickSprite("button_ja");
-            for (int month = 0; month < 14; month++) { scene.PassMonth(); }
+            for (int month = 0; month < 13; month++) { scene.PassMonth(); }
+            // The loan is taken in the last review, when the wealth is no longer the start's.
+            scene.PassMonth(false);
+            scene.ClickSprite("mini_investering0_0");
+            scene.Run("drag 76 570 640 410 1");
+            scene.ClickSprite("button_ja");
+            scene.ClickSprite("button_ja");
             saved = State();
         }
         using (var scene = new Scene(prefs)) {
@@ -36,7 +42,7 @@ public class SaveTests
             scene.Click("Continue");
             scene.Run("wait 2");
             Assert.Equal(saved, State());
-            Assert.True(scene.Shows(GameManager.Instance.DateString) && scene.Shows(string.Format("f {0},-", GameManager.Instance.Player.Wealth)));
+            Assert.True(scene.Shows(GameManager.Instance.DateString) && scene.Shows(string.Format("f {0},-", GameManager.Instance.Player.Wealth)) && scene.Shows(string.Format("f {0},-", GameManager.Instance.Player.Debt)));
         }
     }
 }
