@@ -360,10 +360,10 @@ public class Event
             // Date.Month is one-based here while startMonth is compared zero-based, hence the - 1.
             if (startMonth != GameManager.Instance.Date.Month - 1) return false;
 
-            // Next(101) returns 0 to 100, so rnd <= probability fires with a chance of
-            // (probability + 1) / 101; a probability of 0 still fires about 1% of the time.
-            int rndPercentage = GameManager.random.Next(101);
-            if (rndPercentage <= probability)
+            // Next(100) returns 0 to 99, so rnd < probability fires with a chance of
+            // probability / 100.
+            int rndPercentage = GameManager.random.Next(100);
+            if (rndPercentage < probability)
             {
                 return Execute();
             }
@@ -378,8 +378,8 @@ public class Event
 
         if (curDate < eventDate || curDate > endDate) return false;
 
-        int rnd = GameManager.random.Next(101);
-        if (rnd <= probability)
+        int rnd = GameManager.random.Next(100);
+        if (rnd < probability)
         {
             return Execute();
         }

@@ -250,9 +250,9 @@ public class GUIWrapper : DisplayObject {
             float f = drawRect.x - renderRect.x;
             renderRect.x = drawRect.x;
             renderRect.width -= f;
-            // Converts the clipped pixels into UV units by dividing by the whole sheet size. This
-            // gives a 1:1 mapping only when the sprite is drawn at native size.
-            f /= style.normal.background.width;
+            // Converts the clipped pixels into UV units: the scale turns them back into sheet
+            // pixels, and the whole sheet size into UV.
+            f /= style.normal.background.width * scale.x;
             texCoords.x += f;
             texCoords.width -= f;
         }
@@ -262,19 +262,19 @@ public class GUIWrapper : DisplayObject {
             float f = drawRect.y - renderRect.y;
             renderRect.y = drawRect.y;
             renderRect.height -= f;
-            f /= style.normal.background.height;
+            f /= style.normal.background.height * scale.y;
             texCoords.height -= f;
         }
         if (renderRect.x + renderRect.width > drawRect.x + drawRect.width) {
             float f = (renderRect.x + renderRect.width) - (drawRect.x + drawRect.width);
             renderRect.width -= f;
-            f /= style.normal.background.width;
+            f /= style.normal.background.width * scale.x;
             texCoords.width -= f;
         }
         if (renderRect.y + renderRect.height > drawRect.y + drawRect.height) {
             float f = (renderRect.y + renderRect.height) - (drawRect.y + drawRect.height);
             renderRect.height -= f;
-            f /= style.normal.background.height; 
+            f /= style.normal.background.height * scale.y;
             // Bottom clipping raises UV y, since the removed pixels sit at the low-V end.
             texCoords.y += f;
             texCoords.height -= f;

@@ -39,10 +39,14 @@ public static class JsonExtension
 	public static string ToJson(this Dictionary<string, string> arg)
 	{
 	  if (arg == null) return string.Empty;
-	  // Keys and values are written without escaping, so quotes or backslashes in them pass
-	  // through raw.
-	  var e = from d in arg select string.Format("\"{0}\": \"{1}\"", d.Key, d.Value);
+	  // Quotes and backslashes in keys and values are escaped, so the JSON stays whole.
+	  var e = from d in arg select string.Format("\"{0}\": \"{1}\"", Escape(d.Key), Escape(d.Value));
 	  return "{" + string.Join(",", e.ToArray()) + "}";
+	}
+	
+	private static string Escape(string s)
+	{
+	  return s?.Replace("\\", "\\\\").Replace("\"", "\\\"");
 	}
 	
 	//converts json to a string dictionary

@@ -450,6 +450,9 @@ public partial class MapHaggleScreen : BaseScreen
 						}
 						else
 						{
+							// Settling the previous card may remove investments from the list, so
+							// the tapped card is taken first.
+							NetworkCard tapped = GameManager.Instance.Player.CalenderInvestments[i];
 							// When switching away from an inspected stock card, it is settled the
 							// same way before the new card is picked.
 							if(inspectCard != null && inspectCard.colour == 2)
@@ -462,10 +465,7 @@ public partial class MapHaggleScreen : BaseScreen
 								
 								inspectCard = null;
 							}
-							// Settling the previous card may remove investments from the list, so
-							// the index is checked again before it is used.
-							if(i < GameManager.Instance.Player.CalenderInvestments.Count)
-								inspectCard = GameManager.Instance.Player.CalenderInvestments[i];
+							inspectCard = tapped;
 						}
 						
 						SoundManager.Instance.PlaySound("interface_click");
@@ -501,9 +501,10 @@ public partial class MapHaggleScreen : BaseScreen
 		float max;
 		if(menuState == MenuState.Cards)
 		{
-			// The total strip width is n cards plus (n - 1) gaps of 7. This counts every network
-			// card, including ones hidden as unavailable.
-			max = (GameManager.Instance.Player.Network.Count) * (networkPeople[0][0] as GUIWrapper).size.x + (GameManager.Instance.Player.Network.Count - 1) * 7f;
+			// The total strip width is n cards plus (n - 1) gaps of 7, counting only the available
+			// cards that DrawNetworkCards shows.
+			int available = GameManager.Instance.Player.Network.FindAll(card => card.Available).Count;
+			max = available * (networkPeople[0][0] as GUIWrapper).size.x + (available - 1) * 7f;
 		}
 		else
 		{

@@ -150,9 +150,8 @@ public partial class MapHaggleScreen : BaseScreen {
 			// The x position is centred using the size of mapPeople[0][0], not the card being
 			// drawn, so this assumes every card has the same width.
 			mapPeople[1][(mapCards[1][0]).good].Render(new Vector2(Screen.MID_SCREEN.x - mapPeople[0][0].size.x * 0.5f, 190));
-			// The button is anchored to mapPeople[1][0], which only lines up with the drawn card
-			// when mapCards[1][0].good is 0.
-			newInvestment.Render(new Vector2(mapPeople[1][0].lastDrawRect.x - 8, mapPeople[1][0].lastDrawRect.y));
+			// The button is anchored to the card drawn just above.
+			newInvestment.Render(new Vector2(mapPeople[1][mapCards[1][0].good].lastDrawRect.x - 8, mapPeople[1][mapCards[1][0].good].lastDrawRect.y));
 			newInvestmentLabel.Render(new Vector2(newInvestment.lastDrawRect.x + newInvestment.size.x * 0.5f, newInvestment.lastDrawRect.y + newInvestment.size.y * 0.5f - 13));
 			break;
 		case 28:

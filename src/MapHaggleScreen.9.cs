@@ -107,11 +107,11 @@ public partial class MapHaggleScreen : BaseScreen
 
                     passTimeStatus++;
 
-                    // With no cards at all there is nothing to animate, so state 5 is skipped and
-                    // the month's wealth is saved here instead.
+                    // With no cards at all there is nothing to animate, so states 5 and 6 are skipped
+                    // and the month's wealth is saved here instead.
                     if (outgoCards[0].Count == 0 && incomeCards[0].Count == 0)
                     {
-                        passTimeStatus++;
+                        passTimeStatus += 2;
                         GameManager.Instance.Player.SaveMonthWealth(GameManager.Instance.Player.TotalWealth);
                         goto case 7;
                     }

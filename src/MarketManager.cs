@@ -64,7 +64,7 @@ public class MarketManager
 
 		public float GetIncomeTax (int colour, int good)
 		{
-				return goods [colour] [0].currentIncomeTax;
+				return goods [colour] [good].currentIncomeTax;
 		}
 
 		public float GetInsurance (int colour, int good)

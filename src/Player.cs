@@ -340,8 +340,8 @@ public class Player {
 
     private void LoadCreditors() {
         foreach (NetworkCard n in calenderInvestments) {
-            // AddRange keeps duplicates if two investments share a loaner, unlike AddCreditors.
-            creditors.AddRange(n.loaners);
+            // AddCreditors skips a loaner that two investments share, so it is counted once.
+            AddCreditors(n.loaners);
         }
     }
 

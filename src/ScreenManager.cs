@@ -22,6 +22,7 @@ public class ScreenManager : MonoBehaviour {
 	private float shakeTimer;
 	private float shakeIntensity;
 	private float shakeSpeed;
+	private IEnumerator shaking;
 	
 	private bool fading;
 	
@@ -107,7 +108,11 @@ public class ScreenManager : MonoBehaviour {
 	}
 	
 	public void ShakeScreen(float time, float intensity = 1f, float speed = 100f){
-		StartCoroutine(ScreenShaking(time, intensity, speed));
+		// A new shake replaces one still running, so only one coroutine counts the timer down.
+		if(shaking != null){
+			StopCoroutine(shaking);
+		}
+		StartCoroutine(shaking = ScreenShaking(time, intensity, speed));
 	}
 	
 	private IEnumerator ScreenShaking(float time, float intensity, float speed){
@@ -115,8 +120,7 @@ public class ScreenManager : MonoBehaviour {
 		shakeIntensity = intensity;
 		shakeSpeed = speed;
 		
-		// Each call overwrites the shared shake fields. When an earlier shake coroutine ends, it
-		// zeroes them and can cut a later shake short.
+		// Each call overwrites the shared shake fields; ShakeScreen has stopped the earlier shake.
 		while((shakeTimer -= Time.deltaTime) > 0){
 			yield return 0;
 		}

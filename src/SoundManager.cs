@@ -27,6 +27,8 @@ public class SoundManager : MonoBehaviour {
 	
 	private string currentMusic;
 	
+	private IEnumerator toggleMusic;
+	
 	/// <summary>
 	/// Load runs first so soundEnabled is known before anything can play. With no saved key, sound
 	/// defaults to on.
@@ -71,8 +73,12 @@ public class SoundManager : MonoBehaviour {
 				} else {
 					sources[currentSource].Play();
 				}
+				ambientSource.Play();
 			} else {
-				sources[currentSource].Pause();
+				// Both music sources are paused, since a crossfade may be playing the incoming one.
+				sources[0].Pause();
+				sources[1].Pause();
+				ambientSource.Pause();
 			}
 			
 	        Save();
@@ -88,6 +94,11 @@ public class SoundManager : MonoBehaviour {
 	/// Clips are cached by name after the first Resources.Load.
 	/// </summary>
 	public void PlayMusic(string sound, float fadeSpeed){
+		
+		// A new track ends any alternating music, ToggleMusic's own calls included.
+		if(toggleMusic != null){
+			StopCoroutine(toggleMusic);
+		}
 		
 		// While sound is off, only the name is kept, so SoundEnabled can start this track later.
 		if(!soundEnabled){
@@ -119,7 +130,7 @@ public class SoundManager : MonoBehaviour {
 		
 		PlayMusic(firstSound, startFade);
 		
-		StartCoroutine(ToggleMusic(firstSound, secondSound, toggleTime));
+		StartCoroutine(toggleMusic = ToggleMusic(firstSound, secondSound, toggleTime));
 	}
 	
 	public void PlayAmbientSound(string sound){
@@ -178,7 +189,7 @@ public class SoundManager : MonoBehaviour {
 		
 		PlayMusic(currentSource == 0 ? firstSound : secondSound, 1f / toggleTime);
 		
-		StartCoroutine(ToggleMusic(firstSound, secondSound, toggleTime));
+		StartCoroutine(toggleMusic = ToggleMusic(firstSound, secondSound, toggleTime));
 	}
 	
 	private IEnumerator FadeMusic(float fadeSpeed){

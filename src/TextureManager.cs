@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class TextureManager {
 	public class TextureInfo {
@@ -44,10 +45,10 @@ public class TextureManager {
 				info.texture = texture;
 				// A missing or non-numeric attribute throws here and stops loading every remaining
 				// sheet.
-				float x = float.Parse(sprite.Attribute("x").Value);
-				float y = float.Parse(sprite.Attribute("y").Value);
-				float width = float.Parse(sprite.Attribute("width").Value);
-				float height = float.Parse(sprite.Attribute("height").Value);
+				float x = float.Parse(sprite.Attribute("x").Value, CultureInfo.InvariantCulture);
+				float y = float.Parse(sprite.Attribute("y").Value, CultureInfo.InvariantCulture);
+				float width = float.Parse(sprite.Attribute("width").Value, CultureInfo.InvariantCulture);
+				float height = float.Parse(sprite.Attribute("height").Value, CultureInfo.InvariantCulture);
 				info.texRect = new Rect(x, y, width, height);
 				var spriteName = sprite.Attribute("name").Value;
 				// Indexer assignment, so a name repeated in a later sheet replaces the earlier

@@ -39,6 +39,10 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) {
             EngineLoop.StopCoroutines(this, methodName);
         }
+
+        public void StopCoroutine(IEnumerator routine) {
+            EngineLoop.StopCoroutine(routine);
+        }
     }
 
     public class GameObject : Object

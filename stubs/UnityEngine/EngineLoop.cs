@@ -115,6 +115,10 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.Where(c => c.owner == owner && c.methodName == methodName)) { c.stopped = true; }
         }
 
+        internal static void StopCoroutine(IEnumerator routine) {
+            foreach (Coroutine c in coroutines.Where(c => c.routine == routine)) { c.stopped = true; }
+        }
+
         private static bool Ready(Coroutine c) {
             if (c.waitFor is WaitForSeconds) { return Time.realtimeSinceStartup >= c.resumeAt; }
             if (c.waitFor is WWW www) { www.Wait(); }

@@ -7,6 +7,16 @@ public class SettingsTests
     public void SettingsMenuResumesShowsHighscoresTogglesSoundAndLeaves() {
         using (var scene = new Scene()) {
             StartTests.NewGameWithoutTutorial(scene);
+            // Sound off while the map's music still fades in pauses both tracks.
+            scene.ClickSprite("button_instellingen");
+            scene.Click("Sound off");
+            Assert.Contains("audio pause ambient_met_muziek\naudio pause background_1\n", scene.Output);
+            Assert.Equal(0, PlayerPrefs.GetInt("sound"));
+            Assert.DoesNotContain("audio play", scene.Run("click 225 323", "wait 1"));
+            scene.ClickSprite("button_instellingen");
+            Assert.Contains("audio play ambient_met_muziek", scene.Run("click 480 331"));
+            Assert.Equal(1, PlayerPrefs.GetInt("sound"));
+
             scene.ClickSprite("button_instellingen");
             Assert.True(scene.Shows("Settings"));
             scene.Click("Resume");
@@ -19,13 +29,6 @@ public class SettingsTests
             Assert.False(scene.Shows("background_scherm_algemeen"));
 
             scene.ClickSprite("button_instellingen");
-            scene.Click("Sound off");
-            Assert.Equal(0, PlayerPrefs.GetInt("sound"));
-            Assert.DoesNotContain("audio play", scene.Run("click 225 323", "wait 1"));
-            scene.ClickSprite("button_instellingen");
-            Assert.Contains("audio play ambient_met_muziek", scene.Run("click 480 331"));
-            Assert.Equal(1, PlayerPrefs.GetInt("sound"));
-
             scene.Click("Main menu");
             Assert.True(scene.Shows("Back to the main menu. Are you sure?"));
             scene.ClickSprite("button_ja");

@@ -19,6 +19,9 @@ public class SoundAndAnalyticsTests
             Assert.Equal(3, toggled.Split('\n').Length - 1);
             Assert.Contains("audio play ambient_met_muziek\n", toggled);
             Assert.Contains("audio play background_1\n", toggled);
+            // Other music ends the alternating.
+            SoundManager.Instance.PlayMusic("ambient_met_muziek", 2f);
+            Assert.DoesNotContain("audio play", scene.Run("wait 4"));
         }
     }
 
