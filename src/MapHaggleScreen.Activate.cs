@@ -394,7 +394,7 @@ public partial class MapHaggleScreen : BaseScreen
 			}
 		}
 
-		float temp = Screen.MID_SCREEN.x;
+		float centreX = Screen.MID_SCREEN.x;
 		
 		categories = new GUIWrapper[3];
 		
@@ -402,11 +402,11 @@ public partial class MapHaggleScreen : BaseScreen
 		{
 			categories[i] = new GUIWrapper(GUIType.Button, string.Format("button_investering{0}.png", i), null);
 			// The row of category buttons is centred on mid-screen with 15 px gaps. For example,
-			// with buttons 200 px wide, all = 3*200 + 2*15 = 630 and each = mid.x - 315. The
-			// buttons then start at each, each + 215 and each + 430.
-			float all = categories.Length * categories[i].size.x + (categories.Length-1) * 15;
-			float each = temp - all*0.5f;
-			categories[i].Position = new Vector2(each + (categories[i].size.x + 15) * i, 258);
+			// with buttons 200 px wide, rowWidth = 3*200 + 2*15 = 630 and rowStartX = mid.x - 315. The
+			// buttons then start at rowStartX, rowStartX + 215 and rowStartX + 430.
+			float rowWidth = categories.Length * categories[i].size.x + (categories.Length-1) * 15;
+			float rowStartX = centreX - rowWidth*0.5f;
+			categories[i].Position = new Vector2(rowStartX + (categories[i].size.x + 15) * i, 258);
 		}
 		
 		categoryBulkText = new Label("Bulk", 32);
@@ -458,17 +458,17 @@ public partial class MapHaggleScreen : BaseScreen
 		no = new GUIWrapper(GUIType.Button, "button_nee.png", null);
 		
 		cancel = new GUIWrapper(GUIType.Button, "button_cancel_invest.png", null);
-		Label l = new Label("cancel_invest", 20);
-		l.Font = "Cafeteria-Bold";
-		l.Colour = Color.red;
-		l.alignment = Alignment.TopCentre;
-		l.Size = cancel.size;
-		l.TextWrap = true;
-		l.Style.alignment = TextAnchor.MiddleCenter;
+		Label cancelLabel = new Label("cancel_invest", 20);
+		cancelLabel.Font = "Cafeteria-Bold";
+		cancelLabel.Colour = Color.red;
+		cancelLabel.alignment = Alignment.TopCentre;
+		cancelLabel.Size = cancel.size;
+		cancelLabel.TextWrap = true;
+		cancelLabel.Style.alignment = TextAnchor.MiddleCenter;
 		// The cancel text is placed at half the button width, its horizontal centre. It is sized
 		// to the button and wraps inside it.
-		l.Position = new Vector2(cancel.size.x * 0.5f, 0);
-		cancel.label = l;
+		cancelLabel.Position = new Vector2(cancel.size.x * 0.5f, 0);
+		cancel.label = cancelLabel;
 		
 		returnButton = new GUIWrapper(GUIType.Button, "button_terug.png", null);
 		returnButton.AnchorFlag = AnchorPointFlag.Left;
@@ -496,36 +496,36 @@ public partial class MapHaggleScreen : BaseScreen
 		totalOutgoLabel.alignment = Alignment.TopRight;
 		totalOutgoLabel.Position = new Vector2(454, 193);							
 
-		Label ml = new Label("Hoofd_menu", 32);
-		ml.Font = "Cafeteria-Regular";
-		ml.Colour = Screen.COLOUR_DARK;
-		ml.alignment = Alignment.TopCentre;
-		ml.Position = new Vector2(480, 175);
+		Label menuMainLabel = new Label("Hoofd_menu", 32);
+		menuMainLabel.Font = "Cafeteria-Regular";
+		menuMainLabel.Colour = Screen.COLOUR_DARK;
+		menuMainLabel.alignment = Alignment.TopCentre;
+		menuMainLabel.Position = new Vector2(480, 175);
 		
-		Label mlsoundOn = new Label("Geluid_aan", 32);
-		mlsoundOn.Font = "Cafeteria-Regular";
-		mlsoundOn.Colour = Screen.COLOUR_DARK;
-		mlsoundOn.alignment = Alignment.TopCentre;
-		mlsoundOn.Position = new Vector2(480, 303);
+		Label menuSoundOnLabel = new Label("Geluid_aan", 32);
+		menuSoundOnLabel.Font = "Cafeteria-Regular";
+		menuSoundOnLabel.Colour = Screen.COLOUR_DARK;
+		menuSoundOnLabel.alignment = Alignment.TopCentre;
+		menuSoundOnLabel.Position = new Vector2(480, 303);
 		
-		Label mlsoundOff = new Label("Geluid_uit", 32);
-		mlsoundOff.Font = "Cafeteria-Regular";
-		mlsoundOff.Colour = Screen.COLOUR_DARK;
-		mlsoundOff.alignment = Alignment.TopCentre;
-		mlsoundOff.Position = new Vector2(480, mlsoundOn.Position.y);
+		Label menuSoundOffLabel = new Label("Geluid_uit", 32);
+		menuSoundOffLabel.Font = "Cafeteria-Regular";
+		menuSoundOffLabel.Colour = Screen.COLOUR_DARK;
+		menuSoundOffLabel.alignment = Alignment.TopCentre;
+		menuSoundOffLabel.Position = new Vector2(480, menuSoundOnLabel.Position.y);
 		
-		Label mlcontinue = new Label("Verder_spel", 32);
-		mlcontinue.Font = "Cafeteria-Regular";
-		mlcontinue.Colour = Screen.COLOUR_DARK;
-		mlcontinue.alignment = Alignment.TopCentre;
-		mlcontinue.Position = new Vector2(480, 367);
+		Label menuContinueLabel = new Label("Verder_spel", 32);
+		menuContinueLabel.Font = "Cafeteria-Regular";
+		menuContinueLabel.Colour = Screen.COLOUR_DARK;
+		menuContinueLabel.alignment = Alignment.TopCentre;
+		menuContinueLabel.Position = new Vector2(480, 367);
 		
-		Label mlHighscore = new Label(string.Empty, 32);
-		mlHighscore.Font = "Cafeteria-Regular";
-		mlHighscore.Colour = Screen.COLOUR_DARK;
-		mlHighscore.alignment = Alignment.TopCentre;
-		mlHighscore.Position = new Vector2(480, 239);
-		mlHighscore.TextAbs = "HIGHSCORES";
+		Label menuHighscoreLabel = new Label(string.Empty, 32);
+		menuHighscoreLabel.Font = "Cafeteria-Regular";
+		menuHighscoreLabel.Colour = Screen.COLOUR_DARK;
+		menuHighscoreLabel.alignment = Alignment.TopCentre;
+		menuHighscoreLabel.Position = new Vector2(480, 239);
+		menuHighscoreLabel.TextAbs = "HIGHSCORES";
 
 		menuCertainText = new Label("Weet_je_het_zeker", 32);
 		menuCertainText.Font = "Cafeteria-Regular";
@@ -536,21 +536,21 @@ public partial class MapHaggleScreen : BaseScreen
 		menuCertainText.Size = new Vector2(350, 400);
 		menuCertainText.TextWrap = true;
 		
-		menuMainButton = new GUIWrapper(GUIType.Button, "button_groot.png", ml);
+		menuMainButton = new GUIWrapper(GUIType.Button, "button_groot.png", menuMainLabel);
 		menuMainButton.Position = new Vector2(357, 164);
 		
-		menuHighscoreButton = new GUIWrapper(GUIType.Button, "button_groot.png", mlHighscore);
+		menuHighscoreButton = new GUIWrapper(GUIType.Button, "button_groot.png", menuHighscoreLabel);
 		menuHighscoreButton.Position = new Vector2(357, menuMainButton.Position.y + menuMainButton.size.y + 8);
 		
-		menuSoundOnButton = new GUIWrapper(GUIType.Button, "button_groot.png", mlsoundOn);
+		menuSoundOnButton = new GUIWrapper(GUIType.Button, "button_groot.png", menuSoundOnLabel);
 		menuSoundOnButton.Position = new Vector2(357, menuHighscoreButton.Position.y + menuHighscoreButton.size.y + 8);
 		
-		menuSoundOffButton = new GUIWrapper(GUIType.Button, "button_groot.png", mlsoundOff);
+		menuSoundOffButton = new GUIWrapper(GUIType.Button, "button_groot.png", menuSoundOffLabel);
 		// The sound-off button shares the sound-on position. The continue button is placed below
 		// it using that same position.
 		menuSoundOffButton.Position = menuSoundOnButton.Position;	
 		
-		menuContinueButton = new GUIWrapper(GUIType.Button, "button_groot.png", mlcontinue);
+		menuContinueButton = new GUIWrapper(GUIType.Button, "button_groot.png", menuContinueLabel);
 		menuContinueButton.Position = new Vector2(357, menuSoundOffButton.Position.y + menuSoundOffButton.size.y + 8);
 		
 		passtime = new GUIWrapper(GUIType.Button, new Vector2(Screen.SCREEN_SIZE.x - 100, calendar.size.y + 12), "button_skip_tekst.png", null);

@@ -21,42 +21,42 @@ public partial class MapHaggleScreen : BaseScreen
         int month = GameManager.Instance.TickCount;
         // The graph shows at most the last 24 months; with 30 ticks it starts at month 6, with 10
         // ticks at month 0.
-        int smallestValue = month > 24 ? month - 24 : 0;
+        int firstMonth = month > 24 ? month - 24 : 0;
         // Lines are drawn only once the pass-time sequence has reached the review step (status 7
         // or 8), so the new month's wealth is already saved.
         if (passTimeStatus >= 7)
         {
-            for (int i = smallestValue; i < month; i++)
+            for (int i = firstMonth; i < month; i++)
             {
                 if (monthWealths[i] > highestValue)
                     highestValue = monthWealths[i];
             }
 
             // Draw the chart lines
-            for(int i = smallestValue; i < month-1; ++i)
+            for(int i = firstMonth; i < month-1; ++i)
             {
                 // Each month takes 11 pixels, so 24 months fill 264 pixels, matching the 271-pixel
                 // base line drawn below.
-                float startX = (float)(xPos + 11 * (i - smallestValue));
-                float endX = (float)(startX + 11);
+                float startX = xPos + 11 * (i - firstMonth);
+                float endX = startX + 11;
 
                 // Values are scaled to the highest month in the window; when that is zero or
                 // below, every point sits on the base line and nothing is divided by zero.
                 float startY = highestValue > 0? monthWealths[i] / highestValue : 0;
-                startY = (float)(yOffset - chartHeight * startY);
+                startY = yOffset - chartHeight * startY;
 
-                float toY = highestValue > 0 ? monthWealths[i + 1] / highestValue : 0;
-                toY = (float)(yOffset - chartHeight * toY);
+                float endY = highestValue > 0 ? monthWealths[i + 1] / highestValue : 0;
+                endY = yOffset - chartHeight * endY;
 
                 // Store the matrix to reset after we rotate the GUI
                 Vector2 pivotPoint = new Vector2(startX, startY);
-                Vector2 lineVector = new Vector2(endX - startX, toY - startY);
+                Vector2 lineVector = new Vector2(endX - startX, endY - startY);
 
                 float length = Mathf.Sqrt(lineVector.x * lineVector.x + lineVector.y * lineVector.y);
                 // The segment is drawn as a thin texture rotated around its start point by the
                 // slope angle in degrees; for a rise of 11 over 11 pixels the angle is -45 because
                 // GUI y grows downward.
-                float angle = Mathf.Atan2(lineVector.y, lineVector.x) * 180.0f / (float)Mathf.PI;
+                float angle = Mathf.Atan2(lineVector.y, lineVector.x) * 180.0f / Mathf.PI;
                 
                 Matrix4x4 oldGUIMatrix = GUI.matrix;
                 // Rotation is built from identity and then premultiplied by the screen scaling
@@ -65,20 +65,20 @@ public partial class MapHaggleScreen : BaseScreen
                 GUIUtility.RotateAroundPivot(angle, pivotPoint);
                 GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
 
-                GUI.DrawTexture(new Rect(startX, startY, length, 3), line);
+                GUI.DrawTexture(new Rect(startX, startY, length, GRAPH_LINE_THICKNESS), line);
                 // Restoring the matrix after each segment stops rotations piling up across months.
                 GUI.matrix = oldGUIMatrix;
             }
 
             // And for kicks, draw the new amount of money over the top 
-            totalWealthLabel.TextAbs = string.Format("f {0},-", monthWealths[Mathf.Max(smallestValue, month - 1)]);
+            totalWealthLabel.TextAbs = string.Format("f {0},-", monthWealths[Mathf.Max(firstMonth, month - 1)]);
             totalWealthLabel.Render();
         }
 
         int pos = 0;
         // Year markers are checked across the full 24-slot window even before that many months
         // exist, so the axis always shows its ticks.
-        for (int i = smallestValue; i < 24+smallestValue; ++i)
+        for (int i = firstMonth; i < 24+firstMonth; ++i)
         {
             // Draw a year marker if necessary
             if (i % 12 == 0)
@@ -171,7 +171,7 @@ public partial class MapHaggleScreen : BaseScreen
         }
         else
         {
-            float startStep = Screen.MID_SCREEN.x;
+            float centreX = Screen.MID_SCREEN.x;
 
             // Draw the current catogory's network cards.
             // First, count the number of cards
@@ -182,7 +182,7 @@ public partial class MapHaggleScreen : BaseScreen
                     cardCount++;
             }
 
-            int count = 0;
+            int drawnCount = 0;
             for (int i = 0; i < mapCards[chosenColour].Count; ++i)
             {
                 if (!mapCards[chosenColour][i].Available)
@@ -190,7 +190,7 @@ public partial class MapHaggleScreen : BaseScreen
 
                 // Work out how many rows we need per row, 4 max per row
                 // If less than 4, always put them in row 0, otherwise get 4 and place rest in row 1.
-                int row = count < 4 ? 0 : 1;
+                int row = drawnCount < 4 ? 0 : 1;
                 // Cards fill row 0 up to four; any beyond four go to row 1. With 6 available
                 // cards, row 0 has 4 and row 1 has 2.
                 int cardsInRow = row == 0 ? Mathf.Min(cardCount, 4) : cardCount - 4;
@@ -198,9 +198,9 @@ public partial class MapHaggleScreen : BaseScreen
                 // Get the middle of the row:
                 float totalRowWidth = cardsInRow * mapPeople[0][0].size.x + ((cardsInRow - 1) * 10);
                 GUIWrapper person = mapPeople[chosenColour][mapCards[chosenColour][i].good];
-                // The row is centred on the screen middle; count - 4 * row gives the card's slot
+                // The row is centred on the screen middle; drawnCount - 4 * row gives the card's slot
                 // within its own row.
-                person.Render(new Vector2(startStep - totalRowWidth * 0.5f + (mapPeople[0][0].size.x + 10) * (count - 4 * row),
+                person.Render(new Vector2(centreX - totalRowWidth * 0.5f + (mapPeople[0][0].size.x + 10) * (drawnCount - 4 * row),
                     190 + (mapPeople[0][0].size.y + 10) * row));
 
                 // Draw the reputation bar
@@ -209,8 +209,8 @@ public partial class MapHaggleScreen : BaseScreen
                 if (newInvestAdded[chosenColour] != 0)
                 {
                     // The badge shows only on goods whose bit is set in the category mask.
-                    int good = 1 << mapCards[chosenColour][i].good;
-                    if ((good & newInvestAdded[chosenColour]) == good)
+                    int goodBit = 1 << mapCards[chosenColour][i].good;
+                    if ((goodBit & newInvestAdded[chosenColour]) == goodBit)
                     {
                         newInvestment.Render(new Vector2(mapPeople[chosenColour][mapCards[chosenColour][i].good].lastDrawRect.x - 8,
                             mapPeople[chosenColour][mapCards[chosenColour][i].good].lastDrawRect.y));
@@ -218,7 +218,7 @@ public partial class MapHaggleScreen : BaseScreen
                     }
                 }
 
-                count++;
+                drawnCount++;
             }
 
             // Draw the return button
@@ -273,7 +273,7 @@ public partial class MapHaggleScreen : BaseScreen
                     if (offerInsurance)
                         GUI.color = Color.grey;
 
-                    if (selectedCard.colour != 2)
+                    if (selectedCard.colour != BELEGGEN)
                         DrawHaggle();
                     else
                         DrawInvestment();
@@ -298,7 +298,7 @@ public partial class MapHaggleScreen : BaseScreen
                     if (offerInsurance)
                         GUI.color = Color.grey;
 
-                    if (selectedCard.colour != 2)
+                    if (selectedCard.colour != BELEGGEN)
                         DrawHaggle();
                     else
                         DrawInvestment();
@@ -350,7 +350,7 @@ public partial class MapHaggleScreen : BaseScreen
             case 0: // Passage of time animation...
 
                 // Check if the passagetime animation has been played
-                updateCalenderTimer += Time.deltaTime / 1.0f;
+                updateCalenderTimer += Time.deltaTime / CALENDAR_SLIDE_TIME;
                 if (updateCalenderTimer >= 1.0f)
                 {
                     updateCalenderTimer = 0;
@@ -545,7 +545,7 @@ public partial class MapHaggleScreen : BaseScreen
                         {
                             // Insurance is paid only for luxury cards (colour 1) whose payout date
                             // has been reached.
-                            if(card.colour == 1 && card.Insured && card.investTickStart == 0)
+                            if(card.colour == LUXE && card.Insured && card.investTickStart == 0)
                             {
                                 int money = Mathf.RoundToInt(card.money * MarketManager.Instance.GetInsurance(card.colour, card.good));
                                 GameManager.Instance.Player.EditWealth(-money);
@@ -621,8 +621,8 @@ public partial class MapHaggleScreen : BaseScreen
                 // Check ending conditions here and not in next month
                 if ((GameManager.Instance.Date.Year == 1611 && GameManager.Instance.Date.Month == 12) || GameManager.Instance.Player.TotalWealth < 0)
                 {
-                    bool debt = GameManager.Instance.Player.TotalWealth < 0;
-                    ActivateEnding(false, debt);
+                    bool bankrupt = GameManager.Instance.Player.TotalWealth < 0;
+                    ActivateEnding(false, bankrupt);
                 }
 
                 break;
@@ -711,8 +711,8 @@ public partial class MapHaggleScreen : BaseScreen
         {
             // The year's last tick (TickCount % 12 == 11) is when status costs fall due; that
             // applies above easy only, and only then are they taken off.
-            int curYear = (GameManager.Instance.TickCount % 12);
-            int dist = 11 - curYear;
+            int currentMonth = (GameManager.Instance.TickCount % 12);
+            int dist = UPDATE_STATUS_COST_MONTH - currentMonth;
             if (dist < 0)
                 dist = 12 + dist;
 
@@ -752,7 +752,7 @@ public partial class MapHaggleScreen : BaseScreen
         // Also add the currently selected card
         if (selectedCard != null)
         {
-            if (selectedCard.colour != 2)
+            if (selectedCard.colour != BELEGGEN)
             {
                 // A card already placed keeps its own payout slot; a new one lands TimeAway months
                 // ahead. The bounds check skips slots outside the calendar.
@@ -775,7 +775,7 @@ public partial class MapHaggleScreen : BaseScreen
         int currentMonth = GameManager.Instance.TickCount % 12;
         // Costs at the year's end fall (11 - month) slots ahead; tax for May falls (4 - month)
         // slots ahead, wrapping round. At month 7, tax lands in slot 9.
-        int statusCostsPos = 11 - currentMonth;
+        int statusCostsPos = UPDATE_STATUS_COST_MONTH - currentMonth;
         if (statusCostsPos < 0)
             statusCostsPos = 12 + statusCostsPos;
 
@@ -783,7 +783,7 @@ public partial class MapHaggleScreen : BaseScreen
         if (taxCostPos < 0)
             taxCostPos = 12 + taxCostPos;
 
-        int householdCostsPos = 11 - currentMonth; // Pay household in november
+        int householdCostsPos = HOUSEHOLD_COSTS_MONTH - currentMonth; // Pay household in november
         if (householdCostsPos < 0)
             householdCostsPos = 12 + householdCostsPos;
 
@@ -807,14 +807,12 @@ public partial class MapHaggleScreen : BaseScreen
                 {
                     if (i == statusCostsPos)
                     {
-                        int statusCosts = CalcStatusCosts();
-                        outgoes[i] += statusCosts;
+                        outgoes[i] += CalcStatusCosts();
                     }
 
                     if (i == taxCostPos)
                     {
-                        int taxCosts = GameManager.Instance.Player.IncomeTax;
-                        outgoes[i] += taxCosts;
+                        outgoes[i] += GameManager.Instance.Player.IncomeTax;
                     }
                 }
 
@@ -822,8 +820,8 @@ public partial class MapHaggleScreen : BaseScreen
                 {
                     // Household costs are looked up by year number (TickCount / 12); the stored
                     // values are negative, so they are negated here.
-                    int workerIndex = GameManager.Instance.TickCount / 12;
-                    outgoes[i] += -houseHoldCosts[workerIndex];
+                    int yearIndex = GameManager.Instance.TickCount / 12;
+                    outgoes[i] += -houseHoldCosts[yearIndex];
                 }
             }
         }
@@ -861,26 +859,26 @@ public partial class MapHaggleScreen : BaseScreen
         UpdateIncomesOutgoes();
     }
 
-    private void RemoveCard(int card)
+    private void RemoveCard(int cardIndex)
     {
         // A loan already given a due date has its expected repayment charged now when it is taken
         // back.
-        if (currentPlayedCards[card].loanTickStart != 0)
+        if (currentPlayedCards[cardIndex].loanTickStart != 0)
         {
-            GameManager.Instance.Player.EditWealth(-currentPlayedCards[card].ExpectedPayBack);
+            GameManager.Instance.Player.EditWealth(-currentPlayedCards[cardIndex].ExpectedPayBack);
         }
-        offeredMoney -= currentPlayedCards[card].OfferMoney;
+        offeredMoney -= currentPlayedCards[cardIndex].OfferMoney;
         selectedCard.money = offeredMoney;
 
         // Add the card to the inventory and update the card to reflect it has been removed
-        playerCards.Add(currentPlayedCards[card]);
+        playerCards.Add(currentPlayedCards[cardIndex]);
         // The card is removed from both possible slots, because it may be filed under
         // loanTickStart or payTime depending on whether it was accepted.
-        outgoCards[currentPlayedCards[card].loanTickStart].Remove(currentPlayedCards[card]);
-        outgoCards[currentPlayedCards[card].payTime].Remove(currentPlayedCards[card]);
-        currentPlayedCards[card].loanTickStart = 0;
+        outgoCards[currentPlayedCards[cardIndex].loanTickStart].Remove(currentPlayedCards[cardIndex]);
+        outgoCards[currentPlayedCards[cardIndex].payTime].Remove(currentPlayedCards[cardIndex]);
+        currentPlayedCards[cardIndex].loanTickStart = 0;
 
-        currentPlayedCards.RemoveAt(card);
+        currentPlayedCards.RemoveAt(cardIndex);
 
         UpdateIncomesOutgoes();
     }
@@ -888,7 +886,7 @@ public partial class MapHaggleScreen : BaseScreen
     private void AcceptHaggle(bool withInsurance = false)
     {
         // Check insurance
-        if ((selectedCard.colour == 1 && offeredMoney >= INSURANCE_MINIMUM_AMOUNT) 
+        if ((selectedCard.colour == LUXE && offeredMoney >= INSURANCE_MINIMUM_AMOUNT) 
             && !offerInsurance && GameManager.Instance.Player.GetDifficulty >= Difficulty.Normal)
         {
             // If the investment is an edit only ask if we changed the money
@@ -920,7 +918,7 @@ public partial class MapHaggleScreen : BaseScreen
 
         SoundManager.Instance.PlaySound("geld_bijstoppen_ok");
 
-        if (selectedCard.colour != 2)
+        if (selectedCard.colour != BELEGGEN)
         {
             // Substract the difference from the wealth
             GameManager.Instance.Player.EditWealth(-(ownPay - selectedCard.ownPay));
@@ -977,7 +975,7 @@ public partial class MapHaggleScreen : BaseScreen
         eventArgs["Aantal_Netwerkkaarten"] = selectedCard.loaners.Count.ToString();
         eventArgs["Omlooptijd"] = selectedCard.TimeAway.ToString();
         eventArgs["Verwachte_Winst"] = selectedCard.ExpectedPayOff.ToString();
-        if(selectedCard.colour == 1)
+        if(selectedCard.colour == LUXE)
             eventArgs["Verzekerd"] = selectedCard.Insured.ToString();
 
         MonkeyAnalytics.Instance.LogEvent("Investering", eventArgs);
@@ -1090,8 +1088,7 @@ public partial class MapHaggleScreen : BaseScreen
                     // The insurance refund is added as an extra event; the haggle is aborted with
                     // no money back, so the refund is the only return.
                     int refund = Mathf.RoundToInt(card.ownPay * INSURANCE_REFUND_PERCENTAGE);
-                    Event insuranceEvent = new Event(LanguageManager.Instance.GetValue("onscreen", "Verzekerd"), card.colour, card.good, true, refund);
-                    extraEvent = insuranceEvent;
+                    extraEvent = new Event(LanguageManager.Instance.GetValue("onscreen", "Verzekerd"), card.colour, card.good, true, refund);
                 }
 
                 InitEditHaggle(card);
@@ -1171,10 +1168,10 @@ public partial class MapHaggleScreen : BaseScreen
             {
                 // The extra amount is taken from the current money and added to both money and own
                 // pay; 10% of 2000 gives 200, and the event money is -200.
-                int extraPercInt = Mathf.RoundToInt(card.money * (extraPerc * 0.01f));
-                eventMoney = -extraPercInt;
-                card.money += extraPercInt;
-                card.ownPay += extraPercInt;
+                int extraAmount = Mathf.RoundToInt(card.money * (extraPerc * 0.01f));
+                eventMoney = -extraAmount;
+                card.money += extraAmount;
+                card.ownPay += extraAmount;
                 return true;
             }
         }

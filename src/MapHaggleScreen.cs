@@ -262,12 +262,12 @@ public partial class MapHaggleScreen : BaseScreen
 
         careerBanner = new GUIWrapper("banner_groot.png");
         careerBanner.Position = new Vector2(235f, 100f);
-        Label l = new Label("Carrierepad", 36);
-        l.alignment = Alignment.TopCentre;
-        l.Font = "Cafeteria-Regular";
-        l.Colour = new Color32(255, 204, 0, 255);
-        l.Position = new Vector2(480, 104);
-        careerBanner.label = l;
+        Label careerLabel = new Label("Carrierepad", 36);
+        careerLabel.alignment = Alignment.TopCentre;
+        careerLabel.Font = "Cafeteria-Regular";
+        careerLabel.Colour = new Color32(255, 204, 0, 255);
+        careerLabel.Position = new Vector2(480, 104);
+        careerBanner.label = careerLabel;
 
         investmentsBackground = new GUIWrapper("popup_unlocked.png");
         investmentsBackground.Position = new Vector2(175f, 131f);
@@ -400,7 +400,7 @@ public partial class MapHaggleScreen : BaseScreen
             Vector2 pivot = new Vector2(startX, startY);
             float xDif = endX - startX;
             float yDif = endY - startY;
-            float diff = Mathf.Sqrt(xDif * xDif + yDif * yDif);
+            float length = Mathf.Sqrt(xDif * xDif + yDif * yDif);
             float rotation = Mathf.Atan2(yDif, xDif) * Mathf.Rad2Deg;
             // RotateAroundPivot works on GUI.matrix. Resetting to identity first and then applying
             // Screen.DEFAULT_MATRIX on the left makes the rotation happen in unscaled layout
@@ -412,7 +412,7 @@ public partial class MapHaggleScreen : BaseScreen
             GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
             // Each segment is a stretched line texture. Its length is the distance between the two
             // points, rotated by the Atan2 angle so it runs from start to end.
-            GUI.DrawTexture(new Rect(startX, startY, diff, GRAPH_LINE_THICKNESS), line);
+            GUI.DrawTexture(new Rect(startX, startY, length, GRAPH_LINE_THICKNESS), line);
             GUI.matrix = savedMatrix;
 
             lastX = endX;
@@ -480,15 +480,15 @@ public partial class MapHaggleScreen : BaseScreen
 
         // The continue button is moved to the bottom-right corner only for this draw. Its position
         // and anchor are restored afterwards so the other states keep the centred placement.
-        Vector2 pos = continueButton.Position;
-        AnchorPointFlag flag = continueButton.AnchorFlag;
+        Vector2 savedPosition = continueButton.Position;
+        AnchorPointFlag savedAnchor = continueButton.AnchorFlag;
         continueButton.AnchorFlag = AnchorPointFlag.Right | AnchorPointFlag.Bottom;
         continueButton.Position = new Vector2(Screen.WIDTH - continueButton.size.x - 15, Screen.HEIGHT - continueButton.size.y - 15);
 
         continueButton.Render();
 
-        continueButton.AnchorFlag = flag;
-        continueButton.Position = pos;
+        continueButton.AnchorFlag = savedAnchor;
+        continueButton.Position = savedPosition;
     }
 
     private void DrawEndEnding()
