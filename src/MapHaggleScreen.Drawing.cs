@@ -117,7 +117,7 @@ public partial class MapHaggleScreen : BaseScreen
     }
 
     // This function draws the in-game stock market graphs
-    private void DrawGraph(System.Int32 stocks = 0)
+    private void DrawGraph(int stocks = 0)
     {
         // The stocks argument shifts the whole graph; DrawGraph(1) starts at x 73, y 423 instead
         // of the default 72, 404.
@@ -289,7 +289,7 @@ public partial class MapHaggleScreen : BaseScreen
         #endregion
 
         // Drawing the income and outgoes for each month
-        Color tempColor = GUI.color;
+        Color backupColour = GUI.color;
         // If the current highest amount is about zero the previous one is used, so bars keep a
         // scale while the values update; when both are zero no bars are drawn.
         float highestA = Mathf.Abs(highestAmount) > 0.01f ? highestAmount : Mathf.Abs(oldHighestAmount) > 0.01f ? oldHighestAmount : 0;
@@ -304,7 +304,7 @@ public partial class MapHaggleScreen : BaseScreen
                     float newHeight = oldIncomeDrawHeight[i] + (incomeDrawHeight[i] - oldIncomeDrawHeight[i]) * updateCalenderFlowTimer;
 
                     // A negative net income for a month is coloured like an outgo.
-                    GUI.color = (incomes[i] >= 0 ? incomeColor : outgoesColor) * tempColor;
+                    GUI.color = (incomes[i] >= 0 ? incomeColor : outgoesColor) * backupColour;
                     // The negative height makes the income bar grow upward from y 60, while the
                     // outgo bar below grows downward from y 61.
                     GUI.DrawTexture(new Rect((i * viewOffset - offset + 1) * Screen.WIDTH_FACTOR, 60 * Screen.WIDTH_FACTOR, (viewOffset - 2) * Screen.WIDTH_FACTOR, -38 * newHeight * Screen.WIDTH_FACTOR), line);
@@ -326,7 +326,7 @@ public partial class MapHaggleScreen : BaseScreen
                 {
                     float newHeight = oldOutgoDrawHeight[i] + (outgoDrawHeight[i] - oldOutgoDrawHeight[i]) * updateCalenderFlowTimer;
 
-                    GUI.color = outgoesColor * tempColor;
+                    GUI.color = outgoesColor * backupColour;
                     GUI.DrawTexture(new Rect((i * viewOffset - offset + 1) * Screen.WIDTH_FACTOR, 61 * Screen.WIDTH_FACTOR, (viewOffset - 2) * Screen.WIDTH_FACTOR, 37 * newHeight * Screen.WIDTH_FACTOR), line);
 
                     if (outgoes[i] > 0)
@@ -343,7 +343,7 @@ public partial class MapHaggleScreen : BaseScreen
                 }
             }
 
-            GUI.color = tempColor;
+            GUI.color = backupColour;
         }
 
         // Drawing the calender's 'cover'
@@ -502,19 +502,19 @@ public partial class MapHaggleScreen : BaseScreen
             // top.
             if (playerCards[i] != dragCard)
             {
-                GUIWrapper guiWrapper2 = networkPeople[playerCards[j].colour][playerCards[j].good];
+                GUIWrapper cardGraphic = networkPeople[playerCards[j].colour][playerCards[j].good];
 
                 Color backup = GUI.color;
                 if (playerCards[i] == pendingCard)
                     GUI.color = Color.yellow;
 
-                guiWrapper2.Render(new Vector2(newX, SCREEN_SIZE.y - 155 + SCREEN_OFFSET_FACTOR.y), new Rect(-SCREEN_OFFSET_FACTOR.x - 100.0f, -SCREEN_OFFSET_FACTOR.y - 100.0f,
+                cardGraphic.Render(new Vector2(newX, SCREEN_SIZE.y - 155 + SCREEN_OFFSET_FACTOR.y), new Rect(-SCREEN_OFFSET_FACTOR.x - 100.0f, -SCREEN_OFFSET_FACTOR.y - 100.0f,
                     WIDTH + SCREEN_OFFSET_FACTOR.x * 2 + 100.0f, HEIGHT + SCREEN_OFFSET_FACTOR.y * 2 + 200.0f));
 
                 GUI.color = backup;
 
-                GUIWrapper.Label(new Rect(guiWrapper2.lastDrawRect.x + 23, guiWrapper2.lastDrawRect.y + guiWrapper2.size.y - 25, 100, 40), playerCards[j].payTime.ToString(), 1.2f);
-                GUIWrapper.Label(new Rect(guiWrapper2.lastDrawRect.x + 55, guiWrapper2.lastDrawRect.y + 7, 200, 40), playerCards[j].OfferMoney + ",-", 1.3f);
+                GUIWrapper.Label(new Rect(cardGraphic.lastDrawRect.x + 23, cardGraphic.lastDrawRect.y + cardGraphic.size.y - 25, 100, 40), playerCards[j].payTime.ToString(), 1.2f);
+                GUIWrapper.Label(new Rect(cardGraphic.lastDrawRect.x + 55, cardGraphic.lastDrawRect.y + 7, 200, 40), playerCards[j].OfferMoney + ",-", 1.3f);
             }
         }
 
@@ -524,17 +524,17 @@ public partial class MapHaggleScreen : BaseScreen
             if (currentPlayedCards[i] == dragCard)
                 continue;
 
-            GUIWrapper guiWrapper2 = miniColours[currentPlayedCards[i].colour][currentPlayedCards[i].good];
+            GUIWrapper miniCardGraphic = miniColours[currentPlayedCards[i].colour][currentPlayedCards[i].good];
 
             Color backup = GUI.color;
             if (currentPlayedCards[i] == pendingCard)
                 GUI.color = Color.yellow;
 
-            guiWrapper2.Render(new Vector2(463f + i * (miniColours[0][0].size.x + 7) + miniScrollPos, 361f), miniRect);
+            miniCardGraphic.Render(new Vector2(463f + i * (miniColours[0][0].size.x + 7) + miniScrollPos, 361f), miniRect);
 
             GUI.color = backup;
 
-            GUIWrapper.Label(new Rect(guiWrapper2.lastDrawRect.x + 25, MID_SCREEN.y + 41, 90, 35), "f" + (currentPlayedCards[i].OfferMoney), 0.9f, miniRect);
+            GUIWrapper.Label(new Rect(miniCardGraphic.lastDrawRect.x + 25, MID_SCREEN.y + 41, 90, 35), "f" + (currentPlayedCards[i].OfferMoney), 0.9f, miniRect);
         }
 
         GUI.color = original;

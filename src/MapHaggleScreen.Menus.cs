@@ -16,7 +16,7 @@ public partial class MapHaggleScreen : BaseScreen {
 		this.menuBanner.label = label;
 		this.menuButton = new GUIWrapper(GUIType.Button, "button_instellingen.png");
 		this.menuButton.AnchorFlag = AnchorPointFlag.Right | AnchorPointFlag.Bottom;
-		this.menuButton.Position = new Vector2((float)Screen.WIDTH - 10f - this.menuButton.size.x, (float)Screen.HEIGHT - 5f - this.menuButton.size.y);
+		this.menuButton.Position = new Vector2(Screen.WIDTH - 10f - this.menuButton.size.x, Screen.HEIGHT - 5f - this.menuButton.size.y);
 		this.cashFlowButton = new GUIWrapper(GUIType.Button, "button_kas_stroom.png");
 		this.cashFlowButton.AnchorFlag = this.menuButton.AnchorFlag;
 		this.cashFlowButton.Position = new Vector2(this.menuButton.Position.x - 10f - this.cashFlowButton.size.x, this.menuButton.Position.y);
@@ -44,10 +44,10 @@ public partial class MapHaggleScreen : BaseScreen {
 		this.statusBackground = new GUIWrapper("background_statusscherm.png");
 		// Centres the oversized status backdrop horizontally and aligns its bottom edge with the
 		// screen bottom; a background narrower than the screen gives a positive offset instead.
-		float num = this.statusBackground.size.x - Screen.WIDTH;
-		float num2 = this.statusBackground.size.y - Screen.HEIGHT;
+		float extraWidth = this.statusBackground.size.x - Screen.WIDTH;
+		float extraHeight = this.statusBackground.size.y - Screen.HEIGHT;
 		this.statusBackground.AnchorFlag = AnchorPointFlag.Bottom;
-		this.statusBackground.Position = new Vector2(-num * 0.5f, -num2);
+		this.statusBackground.Position = new Vector2(-extraWidth * 0.5f, -extraHeight);
 		// One graphic row per entry of STATUS_DRAW_ORDER, but each row's length is taken from
 		// STATUS_COST[i], so STATUS_COST must have at least as many rows as STATUS_DRAW_ORDER.
 		// Files are named by category and level, e.g. "bedrijfskosten2_1.png".
@@ -69,15 +69,15 @@ public partial class MapHaggleScreen : BaseScreen {
 				this.statusTaxGraphics[i][j].Position = MapHaggleScreen.STATUS_TAX_POSITIONS[i];
 			}
 		}
-		Label label2 = new Label(string.Empty, 36);
-		label2.Font = "Cafeteria-Regular";
-		label2.AnchorFlag = (AnchorPointFlag.Left | AnchorPointFlag.Top);
-		label2.Colour = new Color32(255, 204, 0, 255);
-		label2.Position = new Vector2(18f, 26f);
+		Label titleBannerLabel = new Label(string.Empty, 36);
+		titleBannerLabel.Font = "Cafeteria-Regular";
+		titleBannerLabel.AnchorFlag = (AnchorPointFlag.Left | AnchorPointFlag.Top);
+		titleBannerLabel.Colour = new Color32(255, 204, 0, 255);
+		titleBannerLabel.Position = new Vector2(18f, 26f);
 		this.titleBanner = new GUIWrapper("banner_groot.png");
 		this.titleBanner.AnchorFlag = (AnchorPointFlag.Left | AnchorPointFlag.Top);
 		this.titleBanner.Position = new Vector2(-191f, 22f);
-		this.titleBanner.label = label2;
+		this.titleBanner.label = titleBannerLabel;
 		this.cashTitles = new GUIWrapper(new Vector2(482f, 193f), "tekstveld_kas_stroom.png");
 		this.networkNameLabel = new Label(string.Empty, 28);
 		this.networkNameLabel.alignment = Alignment.TopCentre;
@@ -111,12 +111,12 @@ public partial class MapHaggleScreen : BaseScreen {
 		this.networkReputationText.Position = new Vector2(496f, 251f);
 		this.cashBanner = new GUIWrapper("banner_medium.png");
 		this.cashBanner.Position = new Vector2(310f, 94f);
-		Label label3 = new Label("overzicht_kasstroom", 36);
-		label3.alignment = Alignment.TopCentre;
-		label3.Colour = new Color32(255, 204, 0, 255);
-		label3.Font = "Cafeteria-Regular";
-		label3.Position = new Vector2(480f, 99f);
-		this.cashBanner.label = label3;
+		Label cashBannerLabel = new Label("overzicht_kasstroom", 36);
+		cashBannerLabel.alignment = Alignment.TopCentre;
+		cashBannerLabel.Colour = new Color32(255, 204, 0, 255);
+		cashBannerLabel.Font = "Cafeteria-Regular";
+		cashBannerLabel.Position = new Vector2(480f, 99f);
+		this.cashBanner.label = cashBannerLabel;
 		this.cashKasText = new Label("In_kas", 24);
 		this.cashKasText.Font = "Cafeteria-Bold";
 		this.cashKasText.Colour = new Color32(58, 29, 0, 255);
@@ -183,30 +183,30 @@ public partial class MapHaggleScreen : BaseScreen {
 		this.statusTaxBackground.Position = new Vector2(306f, 431f);
 		this.statusCostsBanner = new GUIWrapper("banner_medium.png");
 		this.statusCostsBanner.Position = new Vector2(310f, 24f);
-		Label label4 = new Label("titel_bedrijfskosten", 30);
-		label4.alignment = Alignment.TopCentre;
-		label4.Font = "Cafeteria-Regular";
-		label4.Colour = new Color32(255, 204, 0, 255);
-		label4.Position = new Vector2(480f, 30f);
-		this.statusCostsBanner.label = label4;
+		Label statusCostsBannerLabel = new Label("titel_bedrijfskosten", 30);
+		statusCostsBannerLabel.alignment = Alignment.TopCentre;
+		statusCostsBannerLabel.Font = "Cafeteria-Regular";
+		statusCostsBannerLabel.Colour = new Color32(255, 204, 0, 255);
+		statusCostsBannerLabel.Position = new Vector2(480f, 30f);
+		this.statusCostsBanner.label = statusCostsBannerLabel;
 		this.statusTaxBanner = new GUIWrapper("banner_medium.png");
 		this.statusTaxBanner.Position = new Vector2(310f, 394f);
-		Label label5 = new Label("titel_transactiekosten", 30);
-		label5.alignment = Alignment.TopCentre;
-		label5.Font = "Cafeteria-Regular";
-		label5.Colour = new Color32(255, 204, 0, 255);
-		label5.Position = new Vector2(480f, 402f);
-		this.statusTaxBanner.label = label5;
+		Label statusTaxBannerLabel = new Label("titel_transactiekosten", 30);
+		statusTaxBannerLabel.alignment = Alignment.TopCentre;
+		statusTaxBannerLabel.Font = "Cafeteria-Regular";
+		statusTaxBannerLabel.Colour = new Color32(255, 204, 0, 255);
+		statusTaxBannerLabel.Position = new Vector2(480f, 402f);
+		this.statusTaxBanner.label = statusTaxBannerLabel;
 		this.statusCostsButton = new GUIWrapper(GUIType.Button, "button_groot.png");
 		this.statusCostsButton.Position = new Vector2(689f, 16f);
 		this.statusCostsButton.AnchorFlag = (AnchorPointFlag.Right | AnchorPointFlag.Top);
-		Label label6 = new Label("cost_overview", 36);
-		label6.AnchorFlag = this.statusCostsButton.AnchorFlag;
-		label6.alignment = Alignment.TopCentre;
-		label6.Font = "Cafeteria-Regular";
-		label6.Colour = new Color32(58, 29, 0, 255);
-		label6.Position = new Vector2(809f, 27f);
-		this.statusCostsButton.label = label6;
+		Label statusCostsButtonLabel = new Label("cost_overview", 36);
+		statusCostsButtonLabel.AnchorFlag = this.statusCostsButton.AnchorFlag;
+		statusCostsButtonLabel.alignment = Alignment.TopCentre;
+		statusCostsButtonLabel.Font = "Cafeteria-Regular";
+		statusCostsButtonLabel.Colour = new Color32(58, 29, 0, 255);
+		statusCostsButtonLabel.Position = new Vector2(809f, 27f);
+		this.statusCostsButton.label = statusCostsButtonLabel;
 		this.statusPlusBar = new GUIWrapper("plus_balk.png");
 		this.statusPlusBar.Position = new Vector2(365f, 347f);
 		this.statusBulkTitle = new Label("transactie_bulk", 24);
@@ -292,9 +292,9 @@ public partial class MapHaggleScreen : BaseScreen {
 		}
 		// Costs are taken before the lock/unlock pass so the before and after totals can be
 		// compared; moving this below the loop would make the up/down events never fire.
-		int num = this.CalcStatusCosts();
+		int oldCosts = this.CalcStatusCosts();
 		if (!newGame) {
-			EventManager.Instance.StatusCostEvent(num);
+			EventManager.Instance.StatusCostEvent(oldCosts);
 		}
 		int totalWealth = GameManager.Instance.Player.TotalWealth;
 		// Every status slot is re-evaluated against current wealth each time, so a player whose
@@ -310,14 +310,14 @@ public partial class MapHaggleScreen : BaseScreen {
 			}
 		}
 		// Recomputed after the pass, so any change comes only from the Unlock and Lock calls.
-		int num2 = this.CalcStatusCosts();
+		int newCosts = this.CalcStatusCosts();
 		if (!newGame) {
 			// Equal totals raise no change event. Note the down event receives the old total,
 			// while the up event receives the new one.
-			if (num < num2) {
-				EventManager.Instance.StatusCostUpEvent(num2);
-			} else if (num > num2) {
-				EventManager.Instance.StatusCostDownEvent(num);
+			if (oldCosts < newCosts) {
+				EventManager.Instance.StatusCostUpEvent(newCosts);
+			} else if (oldCosts > newCosts) {
+				EventManager.Instance.StatusCostDownEvent(oldCosts);
 			}
 		}
 	}
@@ -329,14 +329,14 @@ public partial class MapHaggleScreen : BaseScreen {
 	/// third category empty give 350.
 	/// </summary>
 	private int CalcStatusCosts() {
-		int num = 0;
+		int totalCosts = 0;
 		for (int i = 0; i < MapHaggleScreen.STATUS_COST.Length; i++) {
-			int num2;
-			if ((num2 = GameManager.Instance.Player.StatusEquiped(i)) != -1) {
-				num += MapHaggleScreen.STATUS_COST[i][num2];
+			int equippedLevel;
+			if ((equippedLevel = GameManager.Instance.Player.StatusEquiped(i)) != -1) {
+				totalCosts += MapHaggleScreen.STATUS_COST[i][equippedLevel];
 			}
 		}
-		return num;
+		return totalCosts;
 	}
 
 	private void DrawMenuButtons() {
@@ -369,42 +369,42 @@ public partial class MapHaggleScreen : BaseScreen {
 	/// HighestHistory sits at y 287.
 	/// </summary>
 	private void DrawInspectGraph(int stocks = 0) {
-		float num = (float)(72 + stocks);
-		float num2 = (float)(404 + 4 * stocks - 85);
+		float originX = 72 + stocks;
+		float baseY = 404 + 4 * stocks - 85;
 		Color color = GUI.color;
 		GUI.color = Color.black;
 		float[] history = this.inspectCard.History;
-		float num4 = 0f;
+		float lastY = 0f;
 		// n history points give n - 1 segments; a history of fewer than two points draws no line,
-		// leaving num4 at 0 so the label sits near the top.
+		// leaving lastY at 0 so the label sits near the top.
 		for (int i = 0; i < history.Length - 1; i++) {
-			float num5 = num + 80f * (float)i;
-			float num6 = num5 + 80f;
+			float x1 = originX + 80f * i;
+			float x2 = x1 + 80f;
 			// There is no zero check on HighestHistory here, unlike the worth graph, so a zero
 			// maximum yields NaN or infinite heights.
-			float num7 = num2 - 32f * (history[i] / this.inspectCard.HighestHistory);
-			float num8 = num2 - 32f * (history[i + 1] / this.inspectCard.HighestHistory);
-			num4 = num8;
-			Vector2 vector = new Vector2(num5, num7);
-			float num9 = num6 - num5;
-			float num10 = num8 - num7;
-			float num11 = Mathf.Sqrt(num9 * num9 + num10 * num10);
+			float y1 = baseY - 32f * (history[i] / this.inspectCard.HighestHistory);
+			float y2 = baseY - 32f * (history[i + 1] / this.inspectCard.HighestHistory);
+			lastY = y2;
+			Vector2 pivot = new Vector2(x1, y1);
+			float xChange = x2 - x1;
+			float yChange = y2 - y1;
+			float length = Mathf.Sqrt(xChange * xChange + yChange * yChange);
 			// Each segment is a 3-unit-tall texture stretched to the segment's length and rotated
 			// about its start point by the slope angle in degrees (57.29578 is 180 / pi).
-			float num12 = Mathf.Atan2(num10, num9) * 57.29578f;
+			float angle = Mathf.Atan2(yChange, xChange) * 57.29578f;
 			// The rotation is built from identity and then premultiplied by the screen's default
 			// scaling matrix, so the pivot is given in unscaled layout coordinates; the previous
 			// matrix is restored after each segment so rotations don't accumulate.
 			Matrix4x4 matrix = GUI.matrix;
 			GUI.matrix = Matrix4x4.identity;
-			GUIUtility.RotateAroundPivot(num12, vector);
+			GUIUtility.RotateAroundPivot(angle, pivot);
 			GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
-			GUI.DrawTexture(new Rect(num5, num7, num11, 3f), this.line);
+			GUI.DrawTexture(new Rect(x1, y1, length, 3f), this.line);
 			GUI.matrix = matrix;
 		}
 		// The label is placed at the height of the last segment's end point; it reads the last
 		// element directly, so an empty history throws here.
-		GUIWrapper.Label(new Rect(405f, num4 - 8f, 100f, 40f), Mathf.RoundToInt(history[history.Length - 1]) + "%", null);
+		GUIWrapper.Label(new Rect(405f, lastY - 8f, 100f, 40f), Mathf.RoundToInt(history[history.Length - 1]) + "%", null);
 		GUI.color = color;
 		// Leaves the label text colour white for whatever is drawn next.
 		GUI.skin.label.normal.textColor = Color.white;
@@ -418,31 +418,31 @@ public partial class MapHaggleScreen : BaseScreen {
 		Color color = GUI.color;
 		GUI.color = Color.black;
 		// Works on a copy of WorthHistory; only the final label reads the original array.
-		float[] array = new float[this.inspectCard.WorthHistory.Length];
-		for (int i = 0; i < array.Length; i++) {
-			array[i] = this.inspectCard.WorthHistory[i];
+		float[] worthHistory = new float[this.inspectCard.WorthHistory.Length];
+		for (int i = 0; i < worthHistory.Length; i++) {
+			worthHistory[i] = this.inspectCard.WorthHistory[i];
 		}
 		float highestWorth = this.inspectCard.HighestWorth;
-		float num = 0f;
+		float lastY = 0f;
 		// Near-zero maxima would make the division blow up, so a flat line 240 units long is drawn
-		// on the baseline instead, and the label then sits at height -8 because num stays 0.
+		// on the baseline instead, and the label then sits at height -8 because lastY stays 0.
 		if (Mathf.Abs(highestWorth) > 0.001f) {
-			for (int j = 0; j < array.Length - 1; j++) {
-				float num2 = 462f + 80f * (float)j;
-				float num3 = num2 + 80f;
-				float num4 = 257f - 70f * (array[j] / highestWorth);
-				float num5 = 257f - 70f * (array[j + 1] / highestWorth);
-				num = num5;
-				Vector2 vector = new Vector2(num2, num4);
-				float num6 = num3 - num2;
-				float num7 = num5 - num4;
-				float num8 = Mathf.Sqrt(num6 * num6 + num7 * num7);
-				float num9 = Mathf.Atan2(num7, num6) * 57.29578f;
+			for (int j = 0; j < worthHistory.Length - 1; j++) {
+				float x1 = 462f + 80f * j;
+				float x2 = x1 + 80f;
+				float y1 = 257f - 70f * (worthHistory[j] / highestWorth);
+				float y2 = 257f - 70f * (worthHistory[j + 1] / highestWorth);
+				lastY = y2;
+				Vector2 pivot = new Vector2(x1, y1);
+				float xChange = x2 - x1;
+				float yChange = y2 - y1;
+				float length = Mathf.Sqrt(xChange * xChange + yChange * yChange);
+				float angle = Mathf.Atan2(yChange, xChange) * 57.29578f;
 				Matrix4x4 matrix = GUI.matrix;
 				GUI.matrix = Matrix4x4.identity;
-				GUIUtility.RotateAroundPivot(num9, vector);
+				GUIUtility.RotateAroundPivot(angle, pivot);
 				GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
-				GUI.DrawTexture(new Rect(num2, num4, num8, 3f), this.line);
+				GUI.DrawTexture(new Rect(x1, y1, length, 3f), this.line);
 				GUI.matrix = matrix;
 			}
 		} else {
@@ -450,7 +450,7 @@ public partial class MapHaggleScreen : BaseScreen {
 		}
 		// The trailing value is rounded to a whole number and shown with a percent sign; an empty
 		// WorthHistory throws on this index.
-		GUIWrapper.Label(new Rect(Screen.MID_SCREEN.x + 245f, num - 8f, 200f, 40f), Mathf.RoundToInt(this.inspectCard.WorthHistory[array.Length - 1]) + "%", null);
+		GUIWrapper.Label(new Rect(Screen.MID_SCREEN.x + 245f, lastY - 8f, 200f, 40f), Mathf.RoundToInt(this.inspectCard.WorthHistory[worthHistory.Length - 1]) + "%", null);
 		GUI.color = color;
 	}
 }

@@ -17,7 +17,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				// This uses investTickStart just set from TimeAway as the slot index; a TimeAway
 				// of 0 would add the card back into slot 0, and the Clear below would then drop
 				// it.
-				this.incomeCards[(int)this.incomeCards[0][i].investTickStart].Add(this.incomeCards[0][i]);
+				this.incomeCards[this.incomeCards[0][i].investTickStart].Add(this.incomeCards[0][i]);
 				this.incomeCards[0][i].ResetBonusProfit();
 			}
 			i++;
@@ -30,7 +30,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			// Its bonus and unable flag are still reset.
 			if (this.outgoCards[0][j].LoanTrust >= 0)
 			{
-				this.outgoCards[(int)this.outgoCards[0][j].loanTickStart].Add(this.outgoCards[0][j]);
+				this.outgoCards[this.outgoCards[0][j].loanTickStart].Add(this.outgoCards[0][j]);
 			}
 			this.outgoCards[0][j].ResetBonusProfit();
 			this.outgoCards[0][j].unable = false;
@@ -46,7 +46,7 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	public void NetworkDie(NetworkCard card)
 	{
-		this.outgoCards[(int)card.payTime].Remove(card);
+		this.outgoCards[card.payTime].Remove(card);
 		this.playerCards.Remove(card);
 		GameManager.Instance.Player.RemoveCreditors(new System.Collections.Generic.List<NetworkCard> { card });
 		foreach (NetworkCard current in GameManager.Instance.Player.CalenderInvestments)
@@ -67,11 +67,11 @@ public partial class MapHaggleScreen : BaseScreen {
 				networkCard.UpdateLoaners();
 				// ownPay and the loss are captured before the haggle is aborted, since the abort
 				// can change the card, and the event needs the values from before it.
-				int num = Mathf.Abs(networkCard.ExpectedPayOff);
+				int loss = Mathf.Abs(networkCard.ExpectedPayOff);
 				int ownPay = networkCard.ownPay;
 				this.InitEditHaggle(networkCard);
-				int num2 = this.AbortHaggle(true, true);
-				EventManager.Instance.ScrewInvestEvent((int)networkCard.colour, (int)networkCard.good, ownPay - num, num, num2);
+				int refund = this.AbortHaggle(true, true);
+				EventManager.Instance.ScrewInvestEvent(networkCard.colour, networkCard.good, ownPay - loss, loss, refund);
 			}
 		}
 	}
@@ -101,8 +101,7 @@ public partial class MapHaggleScreen : BaseScreen {
 		{
 			if (current.colour != 2)
 			{
-				int expectedPayOff = current.ExpectedPayOff;
-				GameManager.Instance.Player.IncreaseIncome((int)current.colour, expectedPayOff);
+				GameManager.Instance.Player.IncreaseIncome(current.colour, current.ExpectedPayOff);
 			}
 		}
 		// Tax is settled once a year, in May (tick 4 of each 12-tick cycle); income gathered before
@@ -162,13 +161,13 @@ public partial class MapHaggleScreen : BaseScreen {
 		EventManager.Instance.PassTime();
 		this.MoveIncomes();
 		this.MoveOutgoes();
-		foreach (NetworkCard current in this.incomeCards[0])
+		foreach (NetworkCard card in this.incomeCards[0])
 		{
-			current.SavePayOff();
+			card.SavePayOff();
 		}
-		foreach (NetworkCard current2 in this.outgoCards[0])
+		foreach (NetworkCard card in this.outgoCards[0])
 		{
-			current2.SavePayBack();
+			card.SavePayBack();
 		}
 		this.CalcIncomeTax();
 		this.MoveCalender();
@@ -268,19 +267,19 @@ public partial class MapHaggleScreen : BaseScreen {
 			// already on the card. For example, with wealth 600 and 400 already on the card, a
 			// thumb at the middle gives ownPay 500.
 			this.slideOffset = Mathf.Clamp(this.slideOffset, Screen.MID_SCREEN.x + 8f, Screen.MID_SCREEN.x + 288f);
-			float num = this.slideOffset - (Screen.MID_SCREEN.x + 8f);
-			float num2 = num / 280f;
-			int num3 = this.ownPay;
+			float thumbDistance = this.slideOffset - (Screen.MID_SCREEN.x + 8f);
+			float fraction = thumbDistance / 280f;
+			int previousOwnPay = this.ownPay;
 			if (this.selectedCard.colour != 2)
 			{
-				this.ownPay = Mathf.RoundToInt((float)((((GameManager.Instance.Player.Wealth <= 0) ? 0 : GameManager.Instance.Player.Wealth) + this.selectedCard.ownPay) * num2));
+				this.ownPay = Mathf.RoundToInt((((GameManager.Instance.Player.Wealth <= 0) ? 0 : GameManager.Instance.Player.Wealth) + this.selectedCard.ownPay) * fraction);
 				// Only the change since the last frame moves between the player and the card, so
 				// wealth plus ownPay stays constant while dragging.
-				int num4 = num3 - this.ownPay;
-				this.selectedCard.money = (this.offeredMoney -= num4);
+				int wealthChange = previousOwnPay - this.ownPay;
+				this.selectedCard.money = (this.offeredMoney -= wealthChange);
 				this.selectedCard.ownPay = this.ownPay;
-				GameManager.Instance.Player.EditWealth(num4);
-				if (num4 != 0)
+				GameManager.Instance.Player.EditWealth(wealthChange);
+				if (wealthChange != 0)
 				{
 					this.UpdateIncomesOutgoes();
 					SoundManager.Instance.PlaySound("slider_04");
@@ -298,8 +297,8 @@ public partial class MapHaggleScreen : BaseScreen {
 		}
 		// When wealth is 0 and the card holds nothing, this divides by zero and gives NaN or
 		// infinity.
-		float num = (float)this.ownPay / (float)(((GameManager.Instance.Player.Wealth <= 0) ? 0 : GameManager.Instance.Player.Wealth) + networkCard.ownPay);
-		this.slideOffset = Screen.MID_SCREEN.x + 8f + 280f * num;
+		float fraction = (float)this.ownPay / (float)(((GameManager.Instance.Player.Wealth <= 0) ? 0 : GameManager.Instance.Player.Wealth) + networkCard.ownPay);
+		this.slideOffset = Screen.MID_SCREEN.x + 8f + 280f * fraction;
 	}
 
 	private void TransferCalendarHeights()
@@ -344,12 +343,12 @@ public partial class MapHaggleScreen : BaseScreen {
 			{
 				// The strip width is the cards plus 7-pixel gaps. Past either end the scroll eases
 				// back, so the content can never rest beyond its bounds.
-				float num = (float)this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (float)(this.currentPlayedCards.Count - 1) * 7f;
-				float num2 = num - this.miniRect.width + 14f;
-				float num3 = -Mathf.Max(0f, num2);
-				if (this.miniScrollPos < num3)
+				float stripWidth = this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (this.currentPlayedCards.Count - 1) * MapHaggleScreen.OFFSET_BETWEEN_CARDS;
+				float overflow = stripWidth - this.miniRect.width + 14f;
+				float minScrollPos = -Mathf.Max(0f, overflow);
+				if (this.miniScrollPos < minScrollPos)
 				{
-					this.miniScrollPos = Mathf.Lerp(this.miniScrollPos, num3, Time.deltaTime * 5f);
+					this.miniScrollPos = Mathf.Lerp(this.miniScrollPos, minScrollPos, Time.deltaTime * 5f);
 				}
 				else if (this.miniScrollPos > 0f)
 				{
@@ -371,7 +370,7 @@ public partial class MapHaggleScreen : BaseScreen {
 					{
 						for (int i = 0; i < this.currentPlayedCards.Count; i++)
 						{
-							if (this.miniColours[(int)this.currentPlayedCards[i].colour][(int)this.currentPlayedCards[i].good].lastDrawRect.Contains(InputWrapper.InputPosition))
+							if (this.miniColours[this.currentPlayedCards[i].colour][this.currentPlayedCards[i].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 							{
 								this.miniSlideCard = i;
 								break;
@@ -406,7 +405,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				{
 					for (int j = 0; j < this.currentPlayedCards.Count; j++)
 					{
-						if (this.miniColours[(int)this.currentPlayedCards[j].colour][(int)this.currentPlayedCards[j].good].lastDrawRect.Contains(InputWrapper.InputPosition))
+						if (this.miniColours[this.currentPlayedCards[j].colour][this.currentPlayedCards[j].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 						{
 							if (this.inspectCard == this.currentPlayedCards[j])
 							{
@@ -448,7 +447,7 @@ public partial class MapHaggleScreen : BaseScreen {
 					{
 						for (int k = 0; k < this.currentPlayedCards.Count; k++)
 						{
-							if (this.miniColours[(int)this.currentPlayedCards[k].colour][(int)this.currentPlayedCards[k].good].lastDrawRect.Contains(InputWrapper.InputPosition))
+							if (this.miniColours[this.currentPlayedCards[k].colour][this.currentPlayedCards[k].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 							{
 								this.dragCard = this.currentPlayedCards[k];
 								this.pendingCard = null;
@@ -468,12 +467,12 @@ public partial class MapHaggleScreen : BaseScreen {
 			}
 			else
 			{
-				float num4 = (float)this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (float)(this.currentPlayedCards.Count - 1) * 7f;
-				float num5 = num4 - this.miniRect.width + 14f;
-				float num6 = -Mathf.Max(0f, num5);
-				if (this.miniScrollPos < num6)
+				float stripWidth = this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (this.currentPlayedCards.Count - 1) * MapHaggleScreen.OFFSET_BETWEEN_CARDS;
+				float overflow = stripWidth - this.miniRect.width + 14f;
+				float minScrollPos = -Mathf.Max(0f, overflow);
+				if (this.miniScrollPos < minScrollPos)
 				{
-					this.miniScrollPos = Mathf.Lerp(this.miniScrollPos, num6, Time.deltaTime * 5f);
+					this.miniScrollPos = Mathf.Lerp(this.miniScrollPos, minScrollPos, Time.deltaTime * 5f);
 				}
 				else if (this.miniScrollPos > 0f)
 				{
@@ -495,11 +494,11 @@ public partial class MapHaggleScreen : BaseScreen {
 			{
 				// The bottom 175 pixels, adjusted by the screen offset, is the player's card bar;
 				// presses there pick a card or scroll the bar.
-				if (InputWrapper.InputPosition.y > (float)Screen.SCREEN_SIZE.y - 175f + Screen.SCREEN_OFFSET_FACTOR.y)
+				if (InputWrapper.InputPosition.y > Screen.SCREEN_SIZE.y - 175f + Screen.SCREEN_OFFSET_FACTOR.y)
 				{
 					for (int i = 0; i < this.playerCards.Count; i++)
 					{
-						if (this.networkPeople[(int)this.playerCards[i].colour][(int)this.playerCards[i].good].lastDrawRect.Contains(InputWrapper.InputPosition))
+						if (this.networkPeople[this.playerCards[i].colour][this.playerCards[i].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 						{
 							this.slideCard = i;
 							break;
@@ -519,7 +518,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			}
 			else
 			{
-				if (InputWrapper.InputUp && InputWrapper.InputPosition.y > (float)Screen.SCREEN_SIZE.y - 175f + Screen.SCREEN_OFFSET_FACTOR.y)
+				if (InputWrapper.InputUp && InputWrapper.InputPosition.y > Screen.SCREEN_SIZE.y - 175f + Screen.SCREEN_OFFSET_FACTOR.y)
 				{
 					this.scrollStartSpeed = InputWrapper.SmoothMovement.x;
 					this.scrollPerc = 0f;
@@ -537,7 +536,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				{
 					for (int j = 0; j < this.playerCards.Count; j++)
 					{
-						if (this.networkPeople[(int)this.playerCards[j].colour][(int)this.playerCards[j].good].lastDrawRect.Contains(InputWrapper.InputPosition))
+						if (this.networkPeople[this.playerCards[j].colour][this.playerCards[j].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 						{
 							if (this.inspectCard == this.playerCards[j])
 							{
@@ -560,7 +559,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			else if (!InputWrapper.InputDown)
 			{
 				this.scrollSpeed = InputWrapper.MoveSpeed.x / Screen.WIDTH_FACTOR;
-				if (InputWrapper.InputPosition.y < (float)Screen.SCREEN_SIZE.y - 175f + Screen.SCREEN_OFFSET_FACTOR.y && this.pendingCard != null)
+				if (InputWrapper.InputPosition.y < Screen.SCREEN_SIZE.y - 175f + Screen.SCREEN_OFFSET_FACTOR.y && this.pendingCard != null)
 				{
 					this.dragCard = this.pendingCard;
 					this.pendingCard = null;
@@ -577,7 +576,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				{
 					for (int k = 0; k < this.playerCards.Count; k++)
 					{
-						if (this.networkPeople[(int)this.playerCards[k].colour][(int)this.playerCards[k].good].lastDrawRect.Contains(InputWrapper.InputPosition))
+						if (this.networkPeople[this.playerCards[k].colour][this.playerCards[k].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 						{
 							this.dragCard = this.playerCards[k];
 							this.pendingCard = null;
@@ -600,7 +599,7 @@ public partial class MapHaggleScreen : BaseScreen {
 						// so it must not be added twice on release.
 						if (this.lastIndex == 0)
 						{
-							this.outgoCards[(this.dragCard.loanTickStart == 0) ? ((int)this.dragCard.payTime) : ((int)this.dragCard.loanTickStart)].Add(this.dragCard);
+							this.outgoCards[(this.dragCard.loanTickStart == 0) ? this.dragCard.payTime : this.dragCard.loanTickStart].Add(this.dragCard);
 							this.offeredMoney += this.dragCard.OfferMoney;
 							this.UpdateIncomesOutgoes();
 							SoundManager.Instance.PlaySound("kaart_hover_statistieken");
@@ -624,7 +623,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				{
 					if (this.lastIndex == 0)
 					{
-						this.outgoCards[(this.dragCard.loanTickStart == 0) ? ((int)this.dragCard.payTime) : ((int)this.dragCard.loanTickStart)].Add(this.dragCard);
+						this.outgoCards[(this.dragCard.loanTickStart == 0) ? this.dragCard.payTime : this.dragCard.loanTickStart].Add(this.dragCard);
 						this.offeredMoney += this.dragCard.OfferMoney;
 						this.UpdateIncomesOutgoes();
 						SoundManager.Instance.PlaySound("kaart_hover_statistieken");
@@ -635,7 +634,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				{
 					// Moving the card back out of the drop area undoes the hover preview exactly,
 					// using the same slot choice that added it.
-					this.outgoCards[(this.dragCard.loanTickStart == 0) ? ((int)this.dragCard.payTime) : ((int)this.dragCard.loanTickStart)].Remove(this.dragCard);
+					this.outgoCards[(this.dragCard.loanTickStart == 0) ? this.dragCard.payTime : this.dragCard.loanTickStart].Remove(this.dragCard);
 					this.offeredMoney -= this.dragCard.OfferMoney;
 					this.UpdateIncomesOutgoes();
 					this.lastIndex = 0;
@@ -648,11 +647,11 @@ public partial class MapHaggleScreen : BaseScreen {
 		}
 		else
 		{
-			float num = (float)this.playerCards.Count * this.networkPeople[0][0].size.x + (float)(this.playerCards.Count - 1) * 7f;
-			float num2 = num - (Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f) + 20f;
-			if (this.scrollPos < -Mathf.Max(0f, num2))
+			float stripWidth = this.playerCards.Count * this.networkPeople[0][0].size.x + (this.playerCards.Count - 1) * MapHaggleScreen.OFFSET_BETWEEN_CARDS;
+			float overflow = stripWidth - (Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f) + 20f;
+			if (this.scrollPos < -Mathf.Max(0f, overflow))
 			{
-				this.scrollPos = Mathf.Lerp(this.scrollPos, -Mathf.Max(0f, num2), Time.deltaTime * 5f);
+				this.scrollPos = Mathf.Lerp(this.scrollPos, -Mathf.Max(0f, overflow), Time.deltaTime * 5f);
 			}
 			else if (this.scrollPos > 0f)
 			{
@@ -873,66 +872,65 @@ public partial class MapHaggleScreen : BaseScreen {
 		// The calendar slot for an investment with no start tick is chosen so it pays out in month
 		// 4 of the 12-month cycle. For example, at TickCount 14 (month 2) the offset is 2; at
 		// month 7 it is 4 - 7 + 12 = 9 slots ahead.
-		int num = GameManager.Instance.TickCount % 12;
-		int num2 = 4 - num;
-		if (num2 < 0)
+		int monthInYear = GameManager.Instance.TickCount % 12;
+		int slotOffset = 4 - monthInYear;
+		if (slotOffset < 0)
 		{
-			num2 = 12 + num2;
+			slotOffset = 12 + slotOffset;
 		}
-		foreach (NetworkCard current in GameManager.Instance.Player.CalenderInvestments)
+		foreach (NetworkCard investment in GameManager.Instance.Player.CalenderInvestments)
 		{
 			// Stock cards whose payoff is special are never placed on the calendar, so they must
 			// be left out on load as well. This matches the filter in MoveCurrentMonth.
-			if (current.colour != 2 || !current.SpecialPayoff)
+			if (investment.colour != 2 || !investment.SpecialPayoff)
 			{
-				if (current.investTickStart == 0)
+				if (investment.investTickStart == 0)
 				{
-					current.investTickStart = (byte)num2;
+					investment.investTickStart = slotOffset;
 				}
-				this.incomeCards[(int)current.investTickStart].Add(current);
+				this.incomeCards[investment.investTickStart].Add(investment);
 			}
 		}
-		foreach (NetworkCard current2 in GameManager.Instance.Player.Creditors)
+		foreach (NetworkCard creditor in GameManager.Instance.Player.Creditors)
 		{
 			// Creditors are filed by loanTickStart, so that value must already be a valid slot
 			// index into outgoCards.
-			this.outgoCards[(int)current2.loanTickStart].Add(current2);
+			this.outgoCards[creditor.loanTickStart].Add(creditor);
 		}
 	}
 
-	private void SetMapCards(int car)
+	private void SetMapCards(int mask)
 	{
-		int num = 0;
+		int index = 0;
 		// Bit n of the saved mask stands for GameCards[n]; only the first 27 cards (three groups
 		// of nine) can sit on the map. A card at index n goes to map group n / 9, e.g. card 20
 		// joins mapCards[2].
-		int num2 = 1;
-		while (num < 27)
+		int bit = 1;
+		while (index < 27)
 		{
-			if ((num2 & car) == num2)
+			if ((bit & mask) == bit)
 			{
-				int num3 = num / 9;
-				this.mapCards[num3].Add(GameManager.Instance.GameCards[num]);
+				this.mapCards[index / 9].Add(GameManager.Instance.GameCards[index]);
 			}
-			num++;
-			num2 <<= 1;
+			index++;
+			bit <<= 1;
 		}
 	}
 
-	private void SetPlayerCards(int play)
+	private void SetPlayerCards(int mask)
 	{
 		// Reads up to 32 bits, the full width of the int saved by GetPlayerCards, so GameCards
 		// index and bit number must stay identical.
-		int num = 0;
-		int num2 = 1;
-		while (num < 32)
+		int index = 0;
+		int bit = 1;
+		while (index < 32)
 		{
-			if ((num2 & play) == num2)
+			if ((bit & mask) == bit)
 			{
-				this.playerCards.Add(GameManager.Instance.GameCards[num]);
+				this.playerCards.Add(GameManager.Instance.GameCards[index]);
 			}
-			num++;
-			num2 <<= 1;
+			index++;
+			bit <<= 1;
 		}
 	}
 
@@ -952,7 +950,7 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private int GetMapCards()
 	{
-		int num = 0;
+		int mask = 0;
 		for (int i = 0; i < this.mapCards.Length; i++)
 		{
 			foreach (NetworkCard current in this.mapCards[i])
@@ -960,20 +958,20 @@ public partial class MapHaggleScreen : BaseScreen {
 				// Bit position is colour * 9 + good, the same index SetMapCards reads, e.g. colour
 				// 1, good 4 sets bit 13. Save and load only agree while cards are laid out nine
 				// per colour in GameCards.
-				num |= 1 << (int)(current.colour * 9 + current.good);
+				mask |= 1 << (current.colour * 9 + current.good);
 			}
 		}
-		return num;
+		return mask;
 	}
 
 	private int GetPlayerCards()
 	{
-		int num = 0;
+		int mask = 0;
 		foreach (NetworkCard current in this.playerCards)
 		{
-			num |= 1 << (int)(current.colour * 9 + current.good);
+			mask |= 1 << (current.colour * 9 + current.good);
 		}
-		return num;
+		return mask;
 	}
 
 	private int GetNewAdded()
