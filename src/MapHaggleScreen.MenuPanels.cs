@@ -28,13 +28,13 @@ public partial class MapHaggleScreen : BaseScreen
 		{
 			// Cards are laid out left to right with a 7-unit gap and shifted by scrollPos. The
 			// clip rect is wider than the screen, so cards partly off screen still draw.
-			float xPos = -Screen.SCREEN_OFFSET_FACTOR.x + 10 + i * (mapPeople[0][0].size.x + 7f) + scrollPos;
-			GUIWrapper temp = (mapPeople[GameManager.Instance.Player.CalenderInvestments[i].colour][GameManager.Instance.Player.CalenderInvestments[i].good] as GUIWrapper);
+			float xPos = -Screen.SCREEN_OFFSET_FACTOR.x + 10 + i * (mapPeople[0][0].size.x + OFFSET_BETWEEN_CARDS) + scrollPos;
+			GUIWrapper cardGraphic = mapPeople[GameManager.Instance.Player.CalenderInvestments[i].colour][GameManager.Instance.Player.CalenderInvestments[i].good];
 
-			temp.Enabled = true;
-			temp.Render(new Vector2(xPos, 396f), new Rect(-Screen.SCREEN_OFFSET_FACTOR.x - 100f, -Screen.SCREEN_OFFSET_FACTOR.y  - 100f, Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f + 100f, Screen.HEIGHT + Screen.SCREEN_OFFSET_FACTOR.y * 2f + 200f));
+			cardGraphic.Enabled = true;
+			cardGraphic.Render(new Vector2(xPos, 396f), new Rect(-Screen.SCREEN_OFFSET_FACTOR.x - 100f, -Screen.SCREEN_OFFSET_FACTOR.y  - 100f, Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f + 100f, Screen.HEIGHT + Screen.SCREEN_OFFSET_FACTOR.y * 2f + 200f));
 
-			DrawReputation(new Vector2(temp.lastDrawRect.x + 1, temp.lastDrawRect.y + temp.lastDrawRect.height - repBarFill.size.y - 1f), repBarFill, GameManager.Instance.Player.CalenderInvestments[i]);
+			DrawReputation(new Vector2(cardGraphic.lastDrawRect.x + 1, cardGraphic.lastDrawRect.y + cardGraphic.lastDrawRect.height - repBarFill.size.y - 1f), repBarFill, GameManager.Instance.Player.CalenderInvestments[i]);
 		}
 
 
@@ -43,7 +43,7 @@ public partial class MapHaggleScreen : BaseScreen
 
 			// Colour 2 marks a stock holding. The other colours are loan-backed investments with
 			// their own detail layout.
-			if(inspectCard.colour != 2)
+			if(inspectCard.colour != BELEGGEN)
 			{
 				detailBack.Render(new Vector2(0, -85f));
 
@@ -73,7 +73,7 @@ public partial class MapHaggleScreen : BaseScreen
 				
 				for(int i = 0; i < inspectCard.loaners.Count; i++)
 				{
-					miniColours[inspectCard.loaners[i].colour][inspectCard.loaners[i].good].Render(new Vector2(463f + i * (miniColours[0][0].size.x + 7), 276f), new Rect(miniRect.x, miniRect.y - 85f, miniRect.width, miniRect.height));
+					miniColours[inspectCard.loaners[i].colour][inspectCard.loaners[i].good].Render(new Vector2(463f + i * (miniColours[0][0].size.x + OFFSET_BETWEEN_CARDS), 276f), new Rect(miniRect.x, miniRect.y - 85f, miniRect.width, miniRect.height));
 				}
 				
 				
@@ -121,10 +121,10 @@ public partial class MapHaggleScreen : BaseScreen
 			}
 			
 			
-			GUIWrapper inspe = mapPeople[inspectCard.colour][inspectCard.good] as GUIWrapper;
-			inspe.Render(new Vector2(69f, 76f));
+			GUIWrapper inspectGraphic = mapPeople[inspectCard.colour][inspectCard.good];
+			inspectGraphic.Render(new Vector2(69f, 76f));
 			
-			DrawReputation(new Vector2(inspe.lastDrawRect.x + 1, inspe.lastDrawRect.y + inspe.lastDrawRect.height  - repBarFill.size.y - 1f), repBarFill, null);
+			DrawReputation(new Vector2(inspectGraphic.lastDrawRect.x + 1, inspectGraphic.lastDrawRect.y + inspectGraphic.lastDrawRect.height  - repBarFill.size.y - 1f), repBarFill, null);
 			
 			
 			
@@ -162,25 +162,25 @@ public partial class MapHaggleScreen : BaseScreen
 		cardBackground.Render();
 		
 		
-		List<NetworkCard> list = GameManager.Instance.Player.Network;
+		List<NetworkCard> networkCards = GameManager.Instance.Player.Network;
 		int actualAvailable = 0;
-		for(int i = 0; i < list.Count; i++)
+		for(int i = 0; i < networkCards.Count; i++)
 		{
 			// Unavailable cards are skipped without taking a slot, so actualAvailable, not i,
 			// decides the x position.
-			if(!list[i].Available) continue;
+			if(!networkCards[i].Available) continue;
 			
-			float xPos = -Screen.SCREEN_OFFSET_FACTOR.x + 10 + actualAvailable * (networkPeople[0][0].size.x + 7f) + scrollPos;
-			GUIWrapper temp = (networkPeople[list[i].colour][list[i].good] as GUIWrapper);
+			float xPos = -Screen.SCREEN_OFFSET_FACTOR.x + 10 + actualAvailable * (networkPeople[0][0].size.x + OFFSET_BETWEEN_CARDS) + scrollPos;
+			GUIWrapper cardGraphic = networkPeople[networkCards[i].colour][networkCards[i].good];
 
 
 			
-			temp.Render(new Vector2(xPos, 396f), new Rect(-Screen.SCREEN_OFFSET_FACTOR.x - 100f, -Screen.SCREEN_OFFSET_FACTOR.y  - 100f, Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f + 100f, Screen.HEIGHT + Screen.SCREEN_OFFSET_FACTOR.y * 2f + 200f));
-			GUIWrapper.Label(new Rect(temp.lastDrawRect.x + 23f, temp.lastDrawRect.y + temp.size.y - 25f, 100f, 40f), list[i].payTime.ToString(), 1.2f);
+			cardGraphic.Render(new Vector2(xPos, 396f), new Rect(-Screen.SCREEN_OFFSET_FACTOR.x - 100f, -Screen.SCREEN_OFFSET_FACTOR.y  - 100f, Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f + 100f, Screen.HEIGHT + Screen.SCREEN_OFFSET_FACTOR.y * 2f + 200f));
+			GUIWrapper.Label(new Rect(cardGraphic.lastDrawRect.x + 23f, cardGraphic.lastDrawRect.y + cardGraphic.size.y - 25f, 100f, 40f), networkCards[i].payTime.ToString(), 1.2f);
 
-			if(!playerCards.Contains(list[i]))
+			if(!playerCards.Contains(networkCards[i]))
 			{
-				newInvestment.Render(new Vector2(networkPeople[list[i].colour][list[i].good].lastDrawRect.x - 8, networkPeople[list[i].colour][list[i].good].lastDrawRect.y));
+				newInvestment.Render(new Vector2(networkPeople[networkCards[i].colour][networkCards[i].good].lastDrawRect.x - 8, networkPeople[networkCards[i].colour][networkCards[i].good].lastDrawRect.y));
 				occupiedLabel.Render(new Vector2(newInvestment.lastDrawRect.x + newInvestment.size.x * 0.5f, newInvestment.lastDrawRect.y + newInvestment.size.y * 0.5f - 13));
 			}
 
@@ -211,9 +211,9 @@ public partial class MapHaggleScreen : BaseScreen
 		networkInterestText.Render();
 		networkReputationText.Render();
 
-		GUIWrapper temp = networkPeople[inspectCard.colour][inspectCard.good] as GUIWrapper;
-		temp.Render(new Vector2(433f, 77f));
-		GUIWrapper.Label(new Rect(temp.lastDrawRect.x + 23f, temp.lastDrawRect.y + temp.size.y - 25f, 100f, 40f), inspectCard.payTime.ToString(), 1.2f);
+		GUIWrapper inspectGraphic = networkPeople[inspectCard.colour][inspectCard.good];
+		inspectGraphic.Render(new Vector2(433f, 77f));
+		GUIWrapper.Label(new Rect(inspectGraphic.lastDrawRect.x + 23f, inspectGraphic.lastDrawRect.y + inspectGraphic.size.y - 25f, 100f, 40f), inspectCard.payTime.ToString(), 1.2f);
 		
 		DrawLoanReputation(new Vector2(509f, 251f), inspectCard);
 		
@@ -408,17 +408,17 @@ public partial class MapHaggleScreen : BaseScreen
 		{
 			if(menuState == MenuState.Cards)
 			{
-				List<NetworkCard> list = GameManager.Instance.Player.Network;
+				List<NetworkCard> networkCards = GameManager.Instance.Player.Network;
 				int actualAvailable = 0;
-				for(int i = 0; i < list.Count; i++)
+				for(int i = 0; i < networkCards.Count; i++)
 				{
-					if(!list[i].Available) continue;
+					if(!networkCards[i].Available) continue;
 					
 					// The tap is tested against the rectangle from the last draw, so this relies
 					// on DrawNetworkCards having drawn with the same Available filter.
-					if((networkPeople[GameManager.Instance.Player.Network[i].colour][GameManager.Instance.Player.Network[i].good] as GUIWrapper).lastDrawRect.Contains(InputWrapper.InputPosition))
+					if(networkPeople[GameManager.Instance.Player.Network[i].colour][GameManager.Instance.Player.Network[i].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 					{
-						inspectCard = list[i];
+						inspectCard = networkCards[i];
 						SoundManager.Instance.PlaySound("interface_click");
 						break;
 					}
@@ -430,14 +430,14 @@ public partial class MapHaggleScreen : BaseScreen
 			{
 				for(int i = 0; i < GameManager.Instance.Player.CalenderInvestments.Count; i++)
 				{
-					if((mapPeople[GameManager.Instance.Player.CalenderInvestments[i].colour][GameManager.Instance.Player.CalenderInvestments[i].good] as GUIWrapper).lastDrawRect.Contains(InputWrapper.InputPosition))
+					if(mapPeople[GameManager.Instance.Player.CalenderInvestments[i].colour][GameManager.Instance.Player.CalenderInvestments[i].good].lastDrawRect.Contains(InputWrapper.InputPosition))
 					{
 						// A second tap on the card already being inspected closes it. For a stock
 						// card (colour 2), the pending edit is settled first: it is aborted when
 						// nothing is owned, otherwise accepted.
 						if(inspectCard == GameManager.Instance.Player.CalenderInvestments[i])
 						{
-							if(inspectCard.colour == 2)
+							if(inspectCard.colour == BELEGGEN)
 							{
 								InitEditHaggle(inspectCard);
 								if(inspectCard.ownPay == 0)
@@ -455,7 +455,7 @@ public partial class MapHaggleScreen : BaseScreen
 							NetworkCard tapped = GameManager.Instance.Player.CalenderInvestments[i];
 							// When switching away from an inspected stock card, it is settled the
 							// same way before the new card is picked.
-							if(inspectCard != null && inspectCard.colour == 2)
+							if(inspectCard != null && inspectCard.colour == BELEGGEN)
 							{
 								InitEditHaggle(inspectCard);
 								if(inspectCard.ownPay == 0)
@@ -498,19 +498,19 @@ public partial class MapHaggleScreen : BaseScreen
 
 
 
-		float max;
+		float stripWidth;
 		if(menuState == MenuState.Cards)
 		{
 			// The total strip width is n cards plus (n - 1) gaps of 7, counting only the available
 			// cards that DrawNetworkCards shows.
 			int available = GameManager.Instance.Player.Network.FindAll(card => card.Available).Count;
-			max = available * (networkPeople[0][0] as GUIWrapper).size.x + (available - 1) * 7f;
+			stripWidth = available * networkPeople[0][0].size.x + (available - 1) * OFFSET_BETWEEN_CARDS;
 		}
 		else
 		{
-			max = GameManager.Instance.Player.CalenderInvestments.Count * (mapPeople[0][0] as GUIWrapper).size.x + (GameManager.Instance.Player.CalenderInvestments.Count - 1) * 7f;
+			stripWidth = GameManager.Instance.Player.CalenderInvestments.Count * mapPeople[0][0].size.x + (GameManager.Instance.Player.CalenderInvestments.Count - 1) * OFFSET_BETWEEN_CARDS;
 		}
-		float leftMax = max - (Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f) + 20f;
+		float leftMax = stripWidth - (Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f) + 20f;
 		
 		
 		scrollPos += scrollSpeed;
@@ -569,7 +569,7 @@ public partial class MapHaggleScreen : BaseScreen
 			{
 				if(inspectCard != null)
 				{
-					if(inspectCard.colour != 2)
+					if(inspectCard.colour != BELEGGEN)
 					{
 						
 						// Cancelling a running investment needs a second step: the confirm dialog,
@@ -653,7 +653,7 @@ public partial class MapHaggleScreen : BaseScreen
 			{
 				menuState = MenuState.None;
 				
-				if(inspectCard != null && inspectCard.colour == 2)
+				if(inspectCard != null && inspectCard.colour == BELEGGEN)
 				{
 					InitEditHaggle(inspectCard);
 					if(inspectCard.ownPay == 0)
@@ -686,7 +686,7 @@ public partial class MapHaggleScreen : BaseScreen
 				// Leaving the investments view with a stock card open commits or aborts its
 				// pending trade before the view changes. The same step appears in each menu-button
 				// branch.
-				if(menuState == MenuState.Investments && inspectCard != null && inspectCard.colour == 2)
+				if(menuState == MenuState.Investments && inspectCard != null && inspectCard.colour == BELEGGEN)
 				{
 					InitEditHaggle(inspectCard);
 					if(inspectCard.ownPay == 0)
@@ -720,7 +720,7 @@ public partial class MapHaggleScreen : BaseScreen
 			
 			if(menuState != MenuState.Status)
 			{
-				if(menuState == MenuState.Investments && inspectCard != null && inspectCard.colour == 2)
+				if(menuState == MenuState.Investments && inspectCard != null && inspectCard.colour == BELEGGEN)
 				{
 					InitEditHaggle(inspectCard);
 					if(inspectCard.ownPay == 0)
@@ -754,7 +754,7 @@ public partial class MapHaggleScreen : BaseScreen
 			
 			if(menuState != MenuState.CashFlow)
 			{
-				if(menuState == MenuState.Investments && inspectCard != null && inspectCard.colour == 2)
+				if(menuState == MenuState.Investments && inspectCard != null && inspectCard.colour == BELEGGEN)
 				{
 					InitEditHaggle(inspectCard);
 					if(inspectCard.ownPay == 0)
@@ -821,12 +821,12 @@ public partial class MapHaggleScreen : BaseScreen
 	/// passes through. Between 1.2 and 1.4 it falls back, for example 1.3 gives 1.2 - 0.1 = 1.1.
 	/// From 1.4 on it settles at 1.
 	/// </summary>
-	private float Clamp011(float f)
+	private float Clamp011(float timer)
 	{
-		if(f <= 0f) return 0.01f;
-		if(f >= 1.4f) return 1f;
-		if(f <= 1.2f) return f;
-		return 1.2f - Mathf.Repeat(f, 0.2f);
+		if(timer <= 0f) return 0.01f;
+		if(timer >= 1.4f) return 1f;
+		if(timer <= 1.2f) return timer;
+		return 1.2f - Mathf.Repeat(timer, 0.2f);
 	}
 	
 	
@@ -885,7 +885,7 @@ public partial class MapHaggleScreen : BaseScreen
 				int row = karel.DisplayExtra / 9;
 				int col = karel.DisplayExtra % 9;
 				
-				(firstPeople[row][col] as GUIWrapper).Render();
+				firstPeople[row][col].Render();
 			}
 			else
 			{
@@ -893,7 +893,7 @@ public partial class MapHaggleScreen : BaseScreen
 				int row = realPos / 9;
 				int col = realPos % 9;
 				
-				(networkPeople[row][col] as GUIWrapper).Render((firstPeople[0][0] as GUIWrapper).Position);
+				networkPeople[row][col].Render(firstPeople[0][0].Position);
 			}
 		}
 		

@@ -185,10 +185,10 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void DrawTutorialWealth(bool red = false)
 	{
-		Vector2 pivoty = new Vector2(hudWealth.DrawPosition.x + hudWealth.size.x * 0.5f, hudWealth.DrawPosition.y + hudWealth.size.y * 0.5f);
+		Vector2 pivot = new Vector2(hudWealth.DrawPosition.x + hudWealth.size.x * 0.5f, hudWealth.DrawPosition.y + hudWealth.size.y * 0.5f);
 		
 		float scale = Clamp011(tutorialWealthTimer);
-		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivoty);
+		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivot);
 		hudWealth.Render();
 		wealthLabel.TextAbs = "f " + GameManager.Instance.Player.Wealth + ",-";
 		wealthLabel.Render();
@@ -198,10 +198,10 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void DrawTutorialDebt(bool red = false)
 	{
-		Vector2 pivoty = new Vector2(hudDebt.DrawPosition.x + hudDebt.size.x * 0.5f, hudDebt.DrawPosition.y + hudDebt.size.y * 0.5f);
+		Vector2 pivot = new Vector2(hudDebt.DrawPosition.x + hudDebt.size.x * 0.5f, hudDebt.DrawPosition.y + hudDebt.size.y * 0.5f);
 		
 		float scale = Clamp011(tutorialDebtTimer);
-		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivoty);
+		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivot);
 
 		hudDebt.Render();
 		debtLabel.TextAbs = "f " + GameManager.Instance.Player.Debt + ",-";
@@ -212,10 +212,10 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void DrawTutorialDate()
 	{
-		Vector2 pivoty = new Vector2(hudDate.DrawPosition.x + hudDate.size.x * 0.5f, hudDate.DrawPosition.y + hudDate.size.y * 0.5f);
+		Vector2 pivot = new Vector2(hudDate.DrawPosition.x + hudDate.size.x * 0.5f, hudDate.DrawPosition.y + hudDate.size.y * 0.5f);
 		
 		float scale = Clamp011(tutorialDateTimer);
-		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivoty);
+		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivot);
 		
 		hudDate.Render();
 		dateLabel.TextAbs = GameManager.Instance.DateString;
@@ -271,13 +271,13 @@ public partial class MapHaggleScreen : BaseScreen {
 		{
 			// Cards sit 140 units apart and move with scrollPos; the wide clip rect below keeps
 			// cards that are partly off screen visible.
-			float pos = xOffset + i * 140 + scrollPos;
+			float cardX = xOffset + i * 140 + scrollPos;
 			// The dragged card is skipped here and drawn last, following the pointer, so it stays
 			// on top of the others.
 			if(playerCards[i] != dragCard)
 			{
 				GUIWrapper drawable = networkPeople[playerCards[i].colour][playerCards[i].good];
-				networkPeople[playerCards[i].colour][playerCards[i].good].Render(new Vector2(pos, Screen.SCREEN_SIZE.y - 155 + Screen.SCREEN_OFFSET_FACTOR.y), 
+				networkPeople[playerCards[i].colour][playerCards[i].good].Render(new Vector2(cardX, Screen.SCREEN_SIZE.y - 155 + Screen.SCREEN_OFFSET_FACTOR.y), 
 				                                                                 new Rect(-Screen.SCREEN_OFFSET_FACTOR.x - 100, -Screen.SCREEN_OFFSET_FACTOR.y - 100, Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2 + 100,Screen.HEIGHT + Screen.SCREEN_OFFSET_FACTOR.y * 2 + 200));
 				
 				GUIWrapper.Label(new Rect(drawable.lastDrawRect.x + 23, drawable.lastDrawRect.y + drawable.size.y - 25,100,40),playerCards[i].payTime.ToString(),1.2f);
@@ -292,7 +292,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			GUIWrapper drawable = miniColours[currentPlayedCards[i].colour][currentPlayedCards[i].good];
 			// Played cards are shown in their mini form, laid out in a row and clipped to miniRect
 			// so that scrolling hides the overflow.
-			drawable.Render(new Vector2(463 + i * (miniColours[0][0].size.x+7) + miniScrollPos, 361), miniRect);
+			drawable.Render(new Vector2(463 + i * (miniColours[0][0].size.x+OFFSET_BETWEEN_CARDS) + miniScrollPos, 361), miniRect);
 			GUIWrapper.Label(new Rect(drawable.lastDrawRect.x + 25, Screen.MID_SCREEN.y + 41, 90, 35), "f " + currentPlayedCards[i].OfferMoney.ToString(),0.9f, miniRect);
 		}
 
@@ -304,8 +304,8 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void DrawTutorialGraph()
 	{
-		float xo = 72;
-		float yo = 404;
+		float graphX = 72;
+		float baselineY = 404;
 		
 		Color cachedColor = GUI.color;
 		GUI.color = Color.black;
@@ -314,26 +314,26 @@ public partial class MapHaggleScreen : BaseScreen {
 
 		// The value label at the end of the graph is placed at the height of the last segment's
 		// end point; if history has fewer than two entries, no segment is drawn and the label
-		// stays on the baseline yo.
-		float lastDrawnPosY = yo;
+		// stays on baselineY.
+		float lastDrawnPosY = baselineY;
 		// Segments are 80 units apart, so a history of 5 values spans 320 units starting at x =
 		// 72.
 		for(int i = 0; i < history.Length-1; i++)
 		{
-			float x1 = xo + 80 * i;
+			float x1 = graphX + 80 * i;
 			float x2 = x1 + 80;
 			// Each point is scaled against HighestHistory so the tallest value rises 32 units
 			// above the baseline; for example, with a history value of 50 and a highest of 100, y1
 			// = 404 - 16 = 388.
-			float y1 = yo - 32 * (history[i] / selectedCard.HighestHistory);
-			float y2 = yo - 32 * (history[i+1] / selectedCard.HighestHistory);
+			float y1 = baselineY - 32 * (history[i] / selectedCard.HighestHistory);
+			float y2 = baselineY - 32 * (history[i+1] / selectedCard.HighestHistory);
 			lastDrawnPosY = y2;
 			
 			// Calc length, angle and draw vector
 			Vector2 pivot = new Vector2(x1, y1);
 			float dy = y2 - y1;
 			float dx = x2 - x1;
-			float vec_length = Mathf.Sqrt(dx*dx + dy*dy);
+			float segmentLength = Mathf.Sqrt(dx*dx + dy*dy);
 			float angle = Mathf.Atan2(dy, dx) * Mathf.Rad2Deg;
 			
 			// Apply rotation
@@ -347,7 +347,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			
 			// The line texture is drawn unrotated along +x with the segment's length; the rotation
 			// matrix turns it to point from (x1, y1) to (x2, y2).
-			GUI.DrawTexture(new Rect(x1, y1, vec_length, 3), line);
+			GUI.DrawTexture(new Rect(x1, y1, segmentLength, 3), line);
 			
 			// Reset
 			GUI.matrix = cachedMatrix;
@@ -365,7 +365,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	{
 		// Colour 2 cards use buy and sell buttons placed inside the investment panel instead of
 		// accept and cancel.
-		if(selectedCard.colour != 2)
+		if(selectedCard.colour != BELEGGEN)
 		{
 			// Accept is allowed only when some money has been committed, and the step-specific
 			// checks also hold: step 26 requires that no contract cards have been played, step 23

@@ -16,7 +16,7 @@ public partial class MapHaggleScreen : BaseScreen
             case 0:
                 // Waits one second of real time before the month actually passes, giving the
                 // calendar animation time to play.
-                updateCalenderTimer += Time.deltaTime / 1f;
+                updateCalenderTimer += Time.deltaTime / CALENDAR_SLIDE_TIME;
                 if (updateCalenderTimer >= 1f)
                 {
                     updateCalenderTimer = 0;
@@ -39,8 +39,8 @@ public partial class MapHaggleScreen : BaseScreen
                 // so exactly Count payouts happen, e.g. 3 cards give time 4 and payouts 0, 1, 2.
                 updateThumbTime = this.incomeCards[0].Count + 1;
 
-                Event e5 = EventManager.Instance.NextEvent;
-                if (e5 == null)
+                Event firstEvent = EventManager.Instance.NextEvent;
+                if (firstEvent == null)
                 {
                     passTimeStatus++;
                     updateThumbTimer = 0;
@@ -49,22 +49,22 @@ public partial class MapHaggleScreen : BaseScreen
 
                 // UnlockGood events pass their Arg so the helper can show the unlocked good; every
                 // other type passes -1.
-                karel.Activate(e5.Description, e5.Type == EventType.UnlockGood ? e5.Arg : -1);
+                karel.Activate(firstEvent.Description, firstEvent.Type == EventType.UnlockGood ? firstEvent.Arg : -1);
                 goto case 2;
             case 2:
                 // karel.Update returning true means the current message was dismissed, so the next
                 // queued event is shown or the payout phase begins.
                 if (karel.Update())
                 {
-                    Event e1 = EventManager.Instance.NextEvent;
-                    if (e1 == null)
+                    Event nextEvent = EventManager.Instance.NextEvent;
+                    if (nextEvent == null)
                     {
                         passTimeStatus++;
                         updateThumbTimer = 0;
                         goto case 3;
                     }
 
-                    karel.Activate(e1.Description, e1.Type == EventType.UnlockGood ? e1.Arg : -1);
+                    karel.Activate(nextEvent.Description, nextEvent.Type == EventType.UnlockGood ? nextEvent.Arg : -1);
                 }
                 break;
             case 3:
@@ -86,7 +86,7 @@ public partial class MapHaggleScreen : BaseScreen
                     //update thumbs
                     if (soundsPlayed == (int)updateThumbTimer)
                     {
-                        PayOff((int)soundsPlayed);
+                        PayOff(soundsPlayed);
 
                         SoundManager.Instance.PlaySound("geld_bijstoppen_ok");
                         soundsPlayed++;
@@ -127,7 +127,7 @@ public partial class MapHaggleScreen : BaseScreen
                     //update thumbs
                     if (soundsPlayed == (int)updateThumbTimer)
                     {
-                        this.PayBack((int)soundsPlayed);
+                        this.PayBack(soundsPlayed);
 
                         SoundManager.Instance.PlaySound("geld_afhalen_stop");
                         soundsPlayed++;
@@ -147,8 +147,8 @@ public partial class MapHaggleScreen : BaseScreen
                     // up in the following month.
                     GameManager.Instance.Player.SaveMonthWealth(GameManager.Instance.Player.TotalWealth);
 
-                    Event e = EventManager.Instance.NextCardEvent;
-                    if (e == null)
+                    Event cardEvent = EventManager.Instance.NextCardEvent;
+                    if (cardEvent == null)
                     {
                         passTimeStatus++;
                         // At step 25 the helper is shown even when no card event follows.
@@ -161,15 +161,15 @@ public partial class MapHaggleScreen : BaseScreen
 
                     // Card events use picture indices offset by 32 to keep them apart from the
                     // good indices passed by UnlockGood.
-                    karel.Activate(e.Description, e.Arg + 32);
+                    karel.Activate(cardEvent.Description, cardEvent.Arg + 32);
                 }
                 else break;
                 goto case 6;
             case 6:
                 if (karel.Update())
                 {
-                    Event e = EventManager.Instance.NextCardEvent;
-                    if (e == null)
+                    Event cardEvent = EventManager.Instance.NextCardEvent;
+                    if (cardEvent == null)
                     {
                         passTimeStatus++;
                         // At step 15 the tutorial moves on once the last card event has been
@@ -181,7 +181,7 @@ public partial class MapHaggleScreen : BaseScreen
                     }
                     else
                     {
-                        karel.Activate(e.Description, e.Arg + 32);
+                        karel.Activate(cardEvent.Description, cardEvent.Arg + 32);
                     }
 
                 }
@@ -888,10 +888,10 @@ public partial class MapHaggleScreen : BaseScreen
         public string name;
         public int wealth;
 
-        public EndPlayer(string n, int w)
+        public EndPlayer(string playerName, int playerWealth)
         {
-            name = n;
-            wealth = w;
+            name = playerName;
+            wealth = playerWealth;
         }
 
         public int CompareTo(EndPlayer other)
