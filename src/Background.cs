@@ -15,7 +15,7 @@ public class Background : DisplayObject {
 
 		// Max of the two ratios makes the picture cover the whole screen; the overflowing axis is
 		// cropped.
-		float ratio = Mathf.Max((float)UnityEngine.Screen.width / Screen.SCREEN_SIZE.x, (float)UnityEngine.Screen.height / Screen.SCREEN_SIZE.y);
+		float ratio = Mathf.Max(UnityEngine.Screen.width / Screen.SCREEN_SIZE.x, UnityEngine.Screen.height / Screen.SCREEN_SIZE.y);
 		GUI.DrawTextureWithTexCoords(new Rect( 0, Screen.ABSOLUTE_HEIGHT - (visual.size.y * ratio), visual.size.x * ratio, visual.size.y * ratio), visual.Visual, visual.texRect);
 		
 		GUI.matrix = oldMatrix;

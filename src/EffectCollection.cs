@@ -19,12 +19,12 @@ public class EffectCollection : IEffect {
 	}
 
 	public override bool Update() {
-		int num = 0;
+		int finishedCount = 0;
 		for (int i = 0; i < effects.Count; ++i) {
 			if (effects[i].Update()) 
-				++num;
+				++finishedCount;
 		}
 		// An empty collection finishes on its first update.
-		return num == effects.Count;
+		return finishedCount == effects.Count;
 	}
 }

@@ -137,31 +137,31 @@ public class Event
         }
     }
     
-    public void FromXml(XmlAttributeCollection a)
+    public void FromXml(XmlAttributeCollection attributes)
     {
-        label = a.GetNamedItem("label").InnerText;
+        label = attributes.GetNamedItem("label").InnerText;
 
         // Every attribute read with ToInt must be present and an integer; a missing node or bad
         // text throws.
-        once = ToInt(a.GetNamedItem("once")) == 1;
+        once = ToInt(attributes.GetNamedItem("once")) == 1;
 
-        startMonth = ToInt(a.GetNamedItem("startMonth"));
-        startYear = ToInt(a.GetNamedItem("startYear"));
-        endMonth = ToInt(a.GetNamedItem("endMonth"));
-        endYear = ToInt(a.GetNamedItem("endYear"));
+        startMonth = ToInt(attributes.GetNamedItem("startMonth"));
+        startYear = ToInt(attributes.GetNamedItem("startYear"));
+        endMonth = ToInt(attributes.GetNamedItem("endMonth"));
+        endYear = ToInt(attributes.GetNamedItem("endYear"));
 
-        probability = ToInt(a.GetNamedItem("probability"));
+        probability = ToInt(attributes.GetNamedItem("probability"));
 
-        description = a.GetNamedItem("description").InnerText;
+        description = attributes.GetNamedItem("description").InnerText;
 
-        type = (EventType)ToInt(a.GetNamedItem("type"));
+        type = (EventType)ToInt(attributes.GetNamedItem("type"));
 
-        colour = ToInt(a.GetNamedItem("colour"));
+        colour = ToInt(attributes.GetNamedItem("colour"));
 
-        difficulty = (Difficulty)ToInt(a.GetNamedItem("difficulty"));
+        difficulty = (Difficulty)ToInt(attributes.GetNamedItem("difficulty"));
 
-        good = ToInt(a.GetNamedItem("good"));
-        arg0 = ToInt(a.GetNamedItem("arg0"));
+        good = ToInt(attributes.GetNamedItem("good"));
+        arg0 = ToInt(attributes.GetNamedItem("arg0"));
 
         if (type == EventType.UnlockGood)
         {
@@ -169,16 +169,16 @@ public class Event
             // attribute giving the investment count that good i must reach.
             for (uint i = 0; i < 27; i++)
             {
-                uint flag = (uint)(1 << (int)i);
-                if ((arg0 & flag) == flag)
+                uint bit = (uint)(1 << (int)i);
+                if ((arg0 & bit) == bit)
                 {
-                    ticks[i] = (uint)ToInt(a.GetNamedItem("tick" + i));
+                    ticks[i] = (uint)ToInt(attributes.GetNamedItem("tick" + i));
                 }
             }
         } else if (type == EventType.Bonus)
         {
-            arg1 = ToInt(a.GetNamedItem("arg1"));
-            arg2 = ToInt(a.GetNamedItem("arg2"));
+            arg1 = ToInt(attributes.GetNamedItem("arg1"));
+            arg2 = ToInt(attributes.GetNamedItem("arg2"));
         }
 
         // The description from the XML is replaced by the localized text, found by the label with
@@ -187,9 +187,9 @@ public class Event
         description = LanguageManager.Instance.GetValue("events", label);
     }
 
-    private int ToInt(XmlNode e)
+    private int ToInt(XmlNode node)
     {
-        return int.Parse(e.InnerText);
+        return int.Parse(node.InnerText);
     }
 
     private int ToInt(string s)
@@ -209,34 +209,34 @@ public class Event
             return false;
         }
 
-        bool flag = false;
+        bool applies = false;
 
         switch (type)
         {
             case EventType.Omloop:
-                List<int> list = new List<int>();
+                List<int> timeGoods = new List<int>();
 
                 // good is a bitmask over the first 18 goods, index i meaning colour i/9 and good
                 // i%9; the effect applies only if every flagged good is available, and the first
                 // one that is not stops it.
                 for (int i = 0; i < 18; i++)
                 {
-                    int flag2 = 1 << i;
-                    if ((good & flag2) == flag2)
+                    int bit = 1 << i;
+                    if ((good & bit) == bit)
                     {
-                        flag = ScreenManager.Instance.GetScreen<MapHaggleScreen>().InvestAvailable(i / 9, i % 9);
+                        applies = ScreenManager.Instance.GetScreen<MapHaggleScreen>().InvestAvailable(i / 9, i % 9);
 
-                        if (flag) list.Add(i);
+                        if (applies) timeGoods.Add(i);
                         else break;
                     }
                 }
-                if (flag)
+                if (applies)
                 {
-                    foreach (int index in list)
+                    foreach (int index in timeGoods)
                         MarketManager.Instance.EditTime(index / 9, index % 9, arg0);
                 }
 
-                return flag;
+                return applies;
             case EventType.UnlockGood:
                 // A forced unlock skips both the availability check and the tick requirements.
                 if (force) {
@@ -253,13 +253,13 @@ public class Event
                 {
                     for (int i = 0; i < 27; i++)
                     {
-                        uint flag2 = (uint)(1 << i);
-                        if ((arg0 & flag2) == flag2)
+                        uint bit = (uint)(1 << i);
+                        if ((arg0 & bit) == bit)
                         {
                             // Every flagged good must have at least its required number of
                             // investment ticks; the first one short stops the unlock.
-                            flag = GameManager.Instance.GameCards[i].investments >= ticks[(uint)i];
-                            if (!flag)
+                            applies = GameManager.Instance.GameCards[i].investments >= ticks[(uint)i];
+                            if (!applies)
                             {
                                 break;
                             }
@@ -267,38 +267,38 @@ public class Event
                     }
                 } else
                 {
-                    flag = true;
+                    applies = true;
                 }
 
-                if (flag)
+                if (applies)
                 {
                     ScreenManager.Instance.GetScreen<MapHaggleScreen>().UnlockInvestment(this.colour, this.good);
                 }
 
-                return flag;
+                return applies;
             case EventType.Rendement:
-                List<int> list2 = new List<int>();
+                List<int> profitGoods = new List<int>();
 
                 // Same all-or-nothing mask as Omloop but over all 27 goods, and it checks active
                 // investments instead of available ones.
                 for (int i = 0; i < 27; i++)
                 {
-                    int flag2 = 1 << i;
-                    if ((good & flag2) == flag2)
+                    int bit = 1 << i;
+                    if ((good & bit) == bit)
                     {
-                        flag = ScreenManager.Instance.GetScreen<MapHaggleScreen>().InvestActive(i / 9, i % 9);
+                        applies = ScreenManager.Instance.GetScreen<MapHaggleScreen>().InvestActive(i / 9, i % 9);
 
-                        if (flag) list2.Add(i);
+                        if (applies) profitGoods.Add(i);
                         else break;
                     }
                 }
-                if (flag)
+                if (applies)
                 {
-                    foreach (int index in list2)
+                    foreach (int index in profitGoods)
                         MarketManager.Instance.EditProfit(index / 9, index % 9, this.arg0);
                 }
 
-                return flag;
+                return applies;
             case EventType.Fail:
                 return ScreenManager.Instance.GetScreen<MapHaggleScreen>().FailInvestment(colour, good, ref extraEvent);
             case EventType.ExtraMoney:
@@ -325,26 +325,26 @@ public class Event
                 break;
 
             case EventType.Uitstel:
-                List<int> list3 = new List<int>();
+                List<int> delayGoods = new List<int>();
                 // Same all-or-nothing mask over 18 goods as Omloop, with the shifting bit kept
                 // beside the index.
-                for (int i = 0, flag2 = 1; i < 18; i++, flag2 <<= 1)
+                for (int i = 0, bit = 1; i < 18; i++, bit <<= 1)
                 {
-                    if ((good & flag2) == flag2)
+                    if ((good & bit) == bit)
                     {
-                        flag = ScreenManager.Instance.GetScreen<MapHaggleScreen>().InvestActive(i / 9, i % 9);
+                        applies = ScreenManager.Instance.GetScreen<MapHaggleScreen>().InvestActive(i / 9, i % 9);
 
-                        if (flag) list3.Add(i);
+                        if (applies) delayGoods.Add(i);
                         else break;
                     }
                 }
-                if (flag)
+                if (applies)
                 {
-                    foreach (int index in list3)
+                    foreach (int index in delayGoods)
                         ScreenManager.Instance.GetScreen<MapHaggleScreen>().ExtraTime(index / 9, index % 9, arg0);
                 }
 
-                return flag;
+                return applies;
             case EventType.Payoff:
                 return ScreenManager.Instance.GetScreen<MapHaggleScreen>().PayoffInvestment(colour, good, out eventMoney);
         }

@@ -256,12 +256,12 @@ public class EventManager {
         // Set some costs that were not set in the xml;
         foreach(Event ev in events) {
             if(ev.label.StartsWith("kosten_huishoud")) {
-                string text = ev.label;
+                string levelText = ev.label;
                 // Strips every non-digit from the label, so "kosten_huishoud3" gives 3, which
                 // writes slot 2. A label with no digits makes int.Parse throw.
-                text = System.Text.RegularExpressions.Regex.Replace(text, @"[^0-9]", string.Empty);
-                int num = int.Parse(text);
-                ScreenManager.Instance.GetScreen<MapHaggleScreen>().HouseHoldCosts[num - 1] = ev.Arg0;
+                levelText = System.Text.RegularExpressions.Regex.Replace(levelText, @"[^0-9]", string.Empty);
+                int costLevel = int.Parse(levelText);
+                ScreenManager.Instance.GetScreen<MapHaggleScreen>().HouseHoldCosts[costLevel - 1] = ev.Arg0;
             }
         }
     }
@@ -278,8 +278,8 @@ public class EventManager {
             // full, unreduced list in id order.
             for(int i = Mathf.Min((idx + 1) * 64, events.Count) - 1; i >= idx * 64; i--) {
                 // The mask with bit 70 set sits at 1UL << 6 in key 1.
-                ulong flag = ((ulong)1 << (int)(i % 64));
-                if((flag & eventKey) != flag) {
+                ulong bit = ((ulong)1 << (i % 64));
+                if((bit & eventKey) != bit) {
                     events.RemoveAt(i);
                 }
             }

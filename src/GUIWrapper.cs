@@ -61,8 +61,8 @@ public class GUIWrapper : DisplayObject {
         TextureManager.TextureInfo texInfo = TextureManager.Instance.GetTextureInfo(texture);
         
         // Load texture and store in texture
-		string texNewName = string.Format("Spritesheets/{0}", texInfo.texture);
-        style.normal.background = Resources.Load<Texture2D>(texNewName) as Texture2D;
+		string sheetPath = string.Format("Spritesheets/{0}", texInfo.texture);
+        style.normal.background = Resources.Load<Texture2D>(sheetPath);
         // If the sheet fails to load, Visual is null and the exception is logged, so texRect and
         // size stay partly unset.
         try {
@@ -80,7 +80,7 @@ public class GUIWrapper : DisplayObject {
 
         this.label = label;
         
-        disabledMaterial = Resources.Load<Material>("Materials/Greyscale") as Material;
+        disabledMaterial = Resources.Load<Material>("Materials/Greyscale");
     }
 
     /// <summary>
@@ -157,9 +157,9 @@ public class GUIWrapper : DisplayObject {
     /// 10px further left.
     /// </summary>
     public bool PressedScaled(float scaleX = 1, float scaleY = 1) {
-        float w = lastDrawRect.width * scaleX;
-        float h = lastDrawRect.height * scaleY;
-        Rect rect = new Rect(lastDrawRect.x - (w - lastDrawRect.width) * 0.5f, lastDrawRect.y - (h - lastDrawRect.height) * 0.5f, w, h);
+        float scaledWidth = lastDrawRect.width * scaleX;
+        float scaledHeight = lastDrawRect.height * scaleY;
+        Rect rect = new Rect(lastDrawRect.x - (scaledWidth - lastDrawRect.width) * 0.5f, lastDrawRect.y - (scaledHeight - lastDrawRect.height) * 0.5f, scaledWidth, scaledHeight);
         lastCheckedRect = rect;
         return InputWrapper.InputUp &&
                 rect.Contains(InputWrapper.InputPosition);
@@ -284,12 +284,12 @@ public class GUIWrapper : DisplayObject {
         renderRect.width = Mathf.Max(0, renderRect.width);
         renderRect.height = Mathf.Max(0, renderRect.height);
         
-        Color t = GUI.color;
-        GUI.color = Colour * t;
+        Color oldColour = GUI.color;
+        GUI.color = Colour * oldColour;
         
         // Saves the matrix and colour so that press scaling, mirroring and Scale are undone at the
         // end.
-        Matrix4x4 m = GUI.matrix;
+        Matrix4x4 oldMatrix = GUI.matrix;
 
         // Get scaled rect
         Vector2 pivot = new Vector2(lastDrawRect.x + lastDrawRect.width * 0.5f, lastDrawRect.y + lastDrawRect.height * 0.5f);
@@ -335,8 +335,8 @@ public class GUIWrapper : DisplayObject {
             label.Render(offsetPosition);
         }
 
-        GUI.matrix = m;
-        GUI.color = t;
+        GUI.matrix = oldMatrix;
+        GUI.color = oldColour;
         return toReturn;
     }
 
@@ -345,11 +345,11 @@ public class GUIWrapper : DisplayObject {
     /// on globally and left on.
     /// </summary>
     public static void Label(Rect rect, GUIContent content, Color? colour = null) {
-        Color t = GUI.color;
+        Color oldColour = GUI.color;
         GUI.color = (colour.HasValue ? colour.Value : Color.black) * GUI.color;
 		GUI.skin.label.wordWrap = true;
         GUI.Label(new Rect(rect.x, rect.y, rect.width, rect.height), content);
-        GUI.color = t;
+        GUI.color = oldColour;
     }
 
     public static void Label(Rect rect, string text, Color? colour = null) {
@@ -360,13 +360,13 @@ public class GUIWrapper : DisplayObject {
         // Near-zero scales return early, because scaling around the pivot would collapse the
         // matrix.
         if (Mathf.Abs(scale) < 0.01f) { return; }
-        Matrix4x4 m = GUI.matrix;
+        Matrix4x4 oldMatrix = GUI.matrix;
 		Vector2 size = GUI.skin.label.CalcSize(content);
         // The pivot is the centre of the text's natural size, not of the rect, so long text grows
         // about its own middle.
         GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), new Vector2(rect.x + size.x * 0.5f, rect.y + size.y * 0.5f));
         Label(rect, content, colour);
-        GUI.matrix = m;
+        GUI.matrix = oldMatrix;
     }
 
     public static void Label(Rect rect, string text, float scale, Color? colour = null) {
@@ -398,11 +398,11 @@ public class GUIWrapper : DisplayObject {
             rect.height -= f;
         }
 
-        Matrix4x4 m = GUI.matrix;
+        Matrix4x4 oldMatrix = GUI.matrix;
 		Vector2 size = GUI.skin.label.CalcSize(content);
         GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), new Vector2(rect.x + size.x * 0.5f, rect.y + size.y * 0.5f));
         Label(rect, content);
-        GUI.matrix = m;
+        GUI.matrix = oldMatrix;
     }
 
     public static void Label(Rect rect, string text, float scale, Rect drawRect) {

@@ -120,21 +120,21 @@ public class GameManager : MonoBehaviour {
     }
 
     void LoadCardsFromXML() {
-        TextAsset xmlEvents = Resources.Load("personages") as TextAsset;
+        TextAsset xmlCards = Resources.Load("personages") as TextAsset;
 
         // Create xml reader
         XmlDocument doc = new XmlDocument();
         try {
-			doc.Load(new System.IO.StringReader(xmlEvents.text));
+			doc.Load(new System.IO.StringReader(xmlCards.text));
             // Get cards
             XmlNodeList nodes = doc.GetElementsByTagName("cards");
 
             for (int i = 0; i < nodes[0].ChildNodes.Count; i++) {
                 // Load card
-                XmlAttributeCollection eventAttributes = nodes[0].ChildNodes[i].Attributes;
+                XmlAttributeCollection cardAttributes = nodes[0].ChildNodes[i].Attributes;
                 // XML order sets each card's colour and good, nine per colour.
                 NetworkCard card = new NetworkCard(i / 9, i % 9);
-                card.FromXml(eventAttributes);
+                card.FromXml(cardAttributes);
                 card.UpdateOfferMoney();
                 
                 // Add to list

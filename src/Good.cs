@@ -72,14 +72,14 @@ public class Good
 			BonusProfit = 0;
 		}
 
-		Month m = Milestone;
-		profit = GameManager.random.Next (m.min, m.max + 1);
+		Month milestone = Milestone;
+		profit = GameManager.random.Next (milestone.min, milestone.max + 1);
 		Shift (history, CurrentProfit);
-		currentIncomeTax = m.incomeTax;
-		currentInsurance = m.insurance;
+		currentIncomeTax = milestone.incomeTax;
+		currentInsurance = milestone.insurance;
 
 		if (worth) {
-			currentWorth = m.worth;
+			currentWorth = milestone.worth;
 			Shift (worthHistory, currentWorth);
 		}
 		UpdateHighest ();

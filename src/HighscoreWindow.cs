@@ -199,7 +199,7 @@ class HighscoreWindow
 		Label nameLabel;
 		Label wealthLabel;
 		
-		public HighscorePlayer(int i, string name, string score)
+		public HighscorePlayer(int row, string name, string score)
 		{
 			this.name = name;
 			this.score = score;
@@ -209,20 +209,20 @@ class HighscoreWindow
 			positionLabel.alignment = Alignment.TopRight;
 			positionLabel.Colour = new Color32(255,204,0,255);
 			// Rows are 34 units apart starting at y 214, for example row 2 at 214 + 68 = 282.
-			positionLabel.Position = new Vector2(326,214 + (34 * i));
-			positionLabel.TextAbs = (i+1).ToString();
+			positionLabel.Position = new Vector2(326,214 + (34 * row));
+			positionLabel.TextAbs = (row+1).ToString();
 		
 			nameLabel = new Label(string.Empty,21);
 			nameLabel.Font = Label.TITLE_FONT;
 			nameLabel.Colour = new Color32(255,204,0,255);
-			nameLabel.Position = new Vector2(378,214 + (34 * i));
+			nameLabel.Position = new Vector2(378,214 + (34 * row));
 			nameLabel.TextAbs = this.name;
 			
 			wealthLabel = new Label(string.Empty,21);
 			wealthLabel.Font = Label.TITLE_FONT;
 			wealthLabel.alignment = Alignment.TopRight;
 			wealthLabel.Colour = new Color32(255,204,0,255);
-			wealthLabel.Position = new Vector2(680,214 + (34 * i));
+			wealthLabel.Position = new Vector2(680,214 + (34 * row));
 			wealthLabel.TextAbs = string.Format("f{0},-",this.score);
 		}
 		

@@ -125,7 +125,7 @@ public class InputWrapper : MonoBehaviour
 		{
 			//Calculate smooth movement
 			Vector2 sum = Vector2.zero;
-			int num = 0;
+			int sampleCount = 0;
 			for(int i = 0; i != deltaSpeed.Length; ++i)
 			{
 				// Near-zero samples are skipped so pauses do not pull the average down; with none
@@ -136,11 +136,11 @@ public class InputWrapper : MonoBehaviour
 				}
 				
 				sum += deltaSpeed[i];
-				++num;
+				++sampleCount;
 			}
-			if(num > 0)
+			if(sampleCount > 0)
 			{
-				sum /= num;
+				sum /= sampleCount;
 			}
 			
 			smoothMoveSpeed = sum;

@@ -40,8 +40,8 @@ public static class JsonExtension
 	{
 	  if (arg == null) return string.Empty;
 	  // Quotes and backslashes in keys and values are escaped, so the JSON stays whole.
-	  var e = from d in arg select string.Format("\"{0}\": \"{1}\"", Escape(d.Key), Escape(d.Value));
-	  return "{" + string.Join(",", e.ToArray()) + "}";
+	  var pairs = from d in arg select string.Format("\"{0}\": \"{1}\"", Escape(d.Key), Escape(d.Value));
+	  return "{" + string.Join(",", pairs.ToArray()) + "}";
 	}
 	
 	private static string Escape(string s)
@@ -58,16 +58,16 @@ public static class JsonExtension
 	  arg = arg.Replace("{","");
 	  arg = arg.Replace("}","");
 	  arg = arg = arg.Replace("\"", string.Empty);
-	  var s1 = arg.Split(',');
+	  var pairs = arg.Split(',');
 
-	  foreach (string s in s1)
+	  foreach (string pair in pairs)
 	  {
-	      var s2 = s.Split(':');
+	      var keyValue = pair.Split(':');
 	      // Pairs whose value holds a comma or colon split into other shapes and are dropped; a
 	      // repeated key keeps the last value.
-	      if (s2.Length == 2)
+	      if (keyValue.Length == 2)
 	      {
-	          dict[s2[0].Trim()] = s2[1].Trim();
+	          dict[keyValue[0].Trim()] = keyValue[1].Trim();
 	      }
 	  }
 	  
@@ -79,19 +79,19 @@ public static class JsonExtension
 	{
 		// Each public property is read three times; a null value gives an empty quoted string.
 		var props = o.GetType().GetProperties();
-		var r = from PropertyInfo p in props select string.Format("\"{0}\":{1}{2}{3}", p.Name, p.GetValue(o,null).JsonPrefix(),p.GetValue(o,null).ToJson(), p.GetValue(o,null).JsonPostfix());
-		return string.Format("{{{0}}}",String.Join(",",r.ToArray()));
+		var entries = from PropertyInfo p in props select string.Format("\"{0}\":{1}{2}{3}", p.Name, p.GetValue(o,null).JsonPrefix(),p.GetValue(o,null).ToJson(), p.GetValue(o,null).JsonPostfix());
+		return string.Format("{{{0}}}",String.Join(",",entries.ToArray()));
 	}
 	
 	//take a list and return a json array string   
-	public static string JsonEncodeListProperties<T>(List<T> l)
+	public static string JsonEncodeListProperties<T>(List<T> list)
 	{
-		if(l == null)
+		if(list == null)
 		{
 			return string.Empty;
 		}
 		
-		var r = from d in l select JsonEncodeProperties(d);
-		return string.Format("[{0}]",string.Join(",",r.ToArray()));
+		var entries = from d in list select JsonEncodeProperties(d);
+		return string.Format("[{0}]",string.Join(",",entries.ToArray()));
 	}
 }

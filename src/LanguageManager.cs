@@ -69,11 +69,11 @@ public class LanguageManager
 
 			//skip xml schema header
 			int shift = "</xsd:schema>".Length;
-			int headertLenght = textAsset.text.IndexOf("</xsd:schema>");
+			int headerLength = textAsset.text.IndexOf("</xsd:schema>");
 			// Moves past the closing schema tag: a tag found at index 100 gives a start of 113,
 			// since the tag is 13 characters long.
-			headertLenght+=shift;
-			string xml = textAsset.text.Substring(headertLenght);
+			headerLength+=shift;
+			string xml = textAsset.text.Substring(headerLength);
 			//insert required header
 			xml = xmlHeader + xml;
 			XmlReader reader = XmlReader.Create(new System.IO.StringReader(xml));
@@ -93,8 +93,8 @@ public class LanguageManager
 		while (reader.Read()) {
 			
 
-			XmlNodeType nType = reader.NodeType;
-			if(nType == XmlNodeType.Element)
+			XmlNodeType nodeType = reader.NodeType;
+			if(nodeType == XmlNodeType.Element)
 			{
 				if(reader.Name == "data")
 				{

@@ -99,7 +99,7 @@ public class MarketManager
 				try {
 						doc.Load (new StringReader (file.text));	
 						XmlNodeList dataset = doc.GetElementsByTagName ("months");
-						int millestoneIndex = 0, 
+						int milestoneIndex = 0, 
 						oldGood = 0, 
 						oldColour = 0;
 						for (int i = 0; i < dataset [0].ChildNodes.Count; i++) {
@@ -112,19 +112,19 @@ public class MarketManager
 										// ascending colour and good order. Returning to an earlier
 										// good keeps counting from its last index.
 										if (good > oldGood || colour > oldColour) {
-												millestoneIndex = 0;
+												milestoneIndex = 0;
 										}
-										Month m = goods [colour] [good].milestones [millestoneIndex];
-										m.profit = ToInt (atts.GetNamedItem ("profit"));
-										m.min = ToInt (atts.GetNamedItem ("min"));
-										m.max = ToInt (atts.GetNamedItem ("max"));
-										m.worth = ToInt (atts.GetNamedItem ("worth"));
+										Month milestone = goods [colour] [good].milestones [milestoneIndex];
+										milestone.profit = ToInt (atts.GetNamedItem ("profit"));
+										milestone.min = ToInt (atts.GetNamedItem ("min"));
+										milestone.max = ToInt (atts.GetNamedItem ("max"));
+										milestone.worth = ToInt (atts.GetNamedItem ("worth"));
 										// Percent values become fractions, e.g. 15 becomes 0.15.
-										m.incomeTax = ToInt (atts.GetNamedItem ("tax")) * 0.01f;
-										m.insurance = ToInt (atts.GetNamedItem ("insurance")) * 0.01f;
+										milestone.incomeTax = ToInt (atts.GetNamedItem ("tax")) * 0.01f;
+										milestone.insurance = ToInt (atts.GetNamedItem ("insurance")) * 0.01f;
 										oldGood = good;
 										oldColour = colour;
-										millestoneIndex++;
+										milestoneIndex++;
 								} else if (dataset [0].ChildNodes [i].Name == "good") {
 										int colour = ToInt (atts.GetNamedItem ("colour")),
 										good = ToInt (atts.GetNamedItem ("good"));
@@ -137,9 +137,9 @@ public class MarketManager
 				}
 		}
 
-		int ToInt (XmlNode e)
+		int ToInt (XmlNode node)
 		{
-				return int.Parse (e.InnerText);
+				return int.Parse (node.InnerText);
 		}
 
 		public void ResetBonusProfit (int colour, int good)

@@ -47,9 +47,9 @@ public class NetworkCard : IComparable<NetworkCard> {
 
     public List<NetworkCard> loaners;
 
-    public NetworkCard(int c, int g) {
-        colour = c;
-        good = g;
+    public NetworkCard(int colour, int good) {
+        this.colour = colour;
+        this.good = good;
         // Colour 3 cards never unlock anything; every other card unlocks itself once invest trust
         // reaches 100.
         if (colour == 3) { unlockCard = null; }
@@ -83,14 +83,14 @@ public class NetworkCard : IComparable<NetworkCard> {
     /// Higher loan trust lowers the wanted return linearly from maxProfit to minProfit; at trust 50
     /// with 10..30 it is 20.
     /// </summary>
-    public int WantedProfit { get { return Mathf.RoundToInt(maxProfit - (maxProfit - minProfit) * (((float)loanTrust)*0.01f)); } }
+    public int WantedProfit { get { return Mathf.RoundToInt(maxProfit - (maxProfit - minProfit) * (loanTrust*0.01f)); } }
     public int ExpectedPayBack {
         get {
             // WantedProfit is a yearly percentage spread over payTime months; 12% over 6 months
             // gives 0.06 of the offer.
-            float time = (((float)WantedProfit) / 12.0f)*payTime*0.01f;
+            float payBackShare = (WantedProfit / 12.0f)*payTime*0.01f;
 
-            return Mathf.RoundToInt(OfferMoney*time);
+            return Mathf.RoundToInt(OfferMoney*payBackShare);
         }
     }
     public int PayBack { get { return payBack; } }
@@ -105,7 +105,7 @@ public class NetworkCard : IComparable<NetworkCard> {
     /// Pro rata share of the yearly payoff for the months elapsed; zero for special payoffs and for
     /// non-colour-2 cards.
     /// </summary>
-    public int EditPayoff { get { return (colour == 2 && !SpecialPayoff) ? Mathf.RoundToInt(ExpectedPayOff * ((float)(TimeAway - investTickStart) / 12.0f)) : 0; } }
+    public int EditPayoff { get { return (colour == 2 && !SpecialPayoff) ? Mathf.RoundToInt(ExpectedPayOff * ((TimeAway - investTickStart) / 12.0f)) : 0; } }
 
     public int BonusPay { get { return Mathf.RoundToInt(money * (MarketManager.Instance.GetBonusProfit(colour, good) * 0.01f)); } }
 
@@ -126,14 +126,14 @@ public class NetworkCard : IComparable<NetworkCard> {
 
     public int TimeAway { get { return MarketManager.Instance.GetTime(colour, good); } }
     
-    public int OfferPerc { get { return Mathf.RoundToInt(minOffer + (maxOffer-minOffer) * (((float)investTrust)*0.01f)); } }
+    public int OfferPerc { get { return Mathf.RoundToInt(minOffer + (maxOffer-minOffer) * (investTrust*0.01f)); } }
     /// <summary>
     /// Rounds the offer down or up to a multiple of 50; 1234 becomes 25*50 = 1250.
     /// </summary>
     public int OfferMoney { get { return Mathf.RoundToInt(offerMoney*0.02f)*50; } }
     public void UpdateOfferMoney() {
         // Negative wealth yields no offer rather than a negative loan.
-        offerMoney = (GameManager.Instance.Player.TotalWealth >= 0) ? Mathf.RoundToInt(GameManager.Instance.Player.TotalWealth * (((float)(minOffer + (maxOffer-minOffer) * (((float)investTrust)*0.01f)))*0.01f)) : 0;
+        offerMoney = (GameManager.Instance.Player.TotalWealth >= 0) ? Mathf.RoundToInt(GameManager.Instance.Player.TotalWealth * ((minOffer + (maxOffer-minOffer) * (investTrust*0.01f))*0.01f)) : 0;
     }
 
     public int OldInvestTrust { get { return oldInvestTrust; } }
@@ -164,18 +164,18 @@ public class NetworkCard : IComparable<NetworkCard> {
         }
     }
     
-    public void FromXml(System.Xml.XmlAttributeCollection a) {
-        name = a.GetNamedItem("name").InnerText;
-        minProfit = ToInt(a.GetNamedItem("minR"));
-        maxProfit = ToInt(a.GetNamedItem("maxR"));
-        payTime = ToInt(a.GetNamedItem("time"));
-        trustIncrease = ToInt(a.GetNamedItem("trust"));
-        minOffer = ToInt(a.GetNamedItem("minL"));
-        maxOffer = ToInt(a.GetNamedItem("maxL"));
+    public void FromXml(System.Xml.XmlAttributeCollection attributes) {
+        name = attributes.GetNamedItem("name").InnerText;
+        minProfit = ToInt(attributes.GetNamedItem("minR"));
+        maxProfit = ToInt(attributes.GetNamedItem("maxR"));
+        payTime = ToInt(attributes.GetNamedItem("time"));
+        trustIncrease = ToInt(attributes.GetNamedItem("trust"));
+        minOffer = ToInt(attributes.GetNamedItem("minL"));
+        maxOffer = ToInt(attributes.GetNamedItem("maxL"));
     }
 
-    public int ToInt(System.Xml.XmlNode e) {
-        return int.Parse(e.InnerText);
+    public int ToInt(System.Xml.XmlNode node) {
+        return int.Parse(node.InnerText);
     }
 
     public void IncreaseInvestTrust() {
@@ -234,12 +234,12 @@ public class NetworkCard : IComparable<NetworkCard> {
         }
     }
 
-    private void SetLoaners(int loa) {
+    private void SetLoaners(int loanerMask) {
         int position = 0, value = 1;
         // Bit n of the mask selects GameCards[n]; this inverts GetLoaners, which sets bit
         // colour*9+good, so both rely on GameCards being ordered by that index.
         while (position < 32) {
-            if ((value&loa) == value) {
+            if ((value&loanerMask) == value) {
                 loaners.Add(GameManager.Instance.GameCards[position]);
             }
             position += 1;
@@ -262,12 +262,12 @@ public class NetworkCard : IComparable<NetworkCard> {
     }
 
     private int GetLoaners() {
-        int loa = 0;
+        int mask = 0;
         foreach (NetworkCard loaner in loaners) {
             // One bit per card fits a 32-bit int only because indices stay below 32.
-            loa |= (1 << (loaner.colour*9 + loaner.good));
+            mask |= (1 << (loaner.colour*9 + loaner.good));
         }
-        return loa;
+        return mask;
     }
 
     public int CompareTo(NetworkCard other) {
@@ -277,7 +277,6 @@ public class NetworkCard : IComparable<NetworkCard> {
     }
 
     public override string ToString() {
-        string s = "NetworkCard -> Colour: " + colour + " -> Good: " + GOOD_NAMES[colour][good] + " (" + good + ")";
-        return s;
+        return "NetworkCard -> Colour: " + colour + " -> Good: " + GOOD_NAMES[colour][good] + " (" + good + ")";
     }
 }

@@ -86,13 +86,13 @@ public class Player {
     public void ResetEventMoney() { 
         eventMoney = 0.0f;
     }
-    public void GetEventMoney(float m) { eventMoney += m; }
+    public void GetEventMoney(float amount) { eventMoney += amount; }
 
-    public void SaveMonthWealth(float totalWealth) {
+    public void SaveMonthWealth(float monthTotalWealth) {
         // Tick counts from 1, so month 1 is stored at index 0; calling this at tick 0 would index
         // -1.
         int month = GameManager.Instance.TickCount-1;
-        monthWealth[month] = totalWealth;
+        monthWealth[month] = monthTotalWealth;
     }
 
     public int TotalWealth { get { return totalWealth; } }
@@ -107,19 +107,19 @@ public class Player {
     public int InvestmentsUnlocked { get { return investmentsUnlocked; } }
     public string InvestmentsUnlockedString {
         get {
-            string s = string.Empty;
+            string names = string.Empty;
             int position = 0, value = 1;
         
             while (position < 27) {
                 if ((value&investmentsUnlocked) == value) {
                     // Bit position p maps back to colour p/9 and good p%9.
-                    s += NetworkCard.GOOD_NAMES[position/9][position%9] + "; ";
+                    names += NetworkCard.GOOD_NAMES[position/9][position%9] + "; ";
                 }
                 position += 1;
                 value <<= 1;
             }
 
-            return s;
+            return names;
         } 
     }
 
@@ -158,23 +158,21 @@ public class Player {
         return wealth += increase;
     }
 
-    public void SetName(string n) {
-    	name = n;
+    public void SetName(string newName) {
+    	name = newName;
     }
 
     public void Unlock(int category, int upgrade) {
         // Status upgrades take three bits per category, so category 2 upgrade 1 is bit 7.
         int mask = (1 << (category*3 + upgrade));
 
-        int newUnlocked = unlocked | mask;
-        unlocked = newUnlocked;
+        unlocked |= mask;
     }
 
     public void Lock(int category, int upgrade) {
         int mask = (1 << (category*3 + upgrade));
 
-        int newUnlocked = unlocked & (~mask);
-        unlocked = newUnlocked;
+        unlocked &= ~mask;
     }
 
     public int StatusEquiped(int category) {
@@ -248,9 +246,9 @@ public class Player {
 
     public void TakeSnapshot() {
         // Yearly index: ticks 0-11 write slot 0, 12-23 slot 1.
-        int cur = GameManager.Instance.TickCount/12;
+        int slot = GameManager.Instance.TickCount/12;
 
-        wealthSnapshots[cur] = totalWealth;
+        wealthSnapshots[slot] = totalWealth;
     }
 
     public void EndSnapshot() {
@@ -258,9 +256,9 @@ public class Player {
 
         // Writes the next year's slot, so TickCount/12 must stay below 18 to fit the 19-slot
         // array.
-        int cur = GameManager.Instance.TickCount/12 + 1;
+        int slot = GameManager.Instance.TickCount/12 + 1;
 
-        wealthSnapshots[cur] = totalWealth;
+        wealthSnapshots[slot] = totalWealth;
 
         CalcHighestSnapshot();
     }

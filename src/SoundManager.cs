@@ -167,19 +167,19 @@ public class SoundManager : MonoBehaviour {
 			return;
 		}
 		
-		int id = 0;
-		float min = effectStartTimes[0];
+		int oldestIndex = 0;
+		float oldestStart = effectStartTimes[0];
 		for(int i = 1; i < effectStartTimes.Length; ++i){
-			if(effectStartTimes[i] < min){
-				min = effectStartTimes[i];
-				id = i;
+			if(effectStartTimes[i] < oldestStart){
+				oldestStart = effectStartTimes[i];
+				oldestIndex = i;
 			}
 		}
 		
-		effectSources[id].clip = effects[effect];
-		effectSources[id].Play();
+		effectSources[oldestIndex].clip = effects[effect];
+		effectSources[oldestIndex].Play();
 		
-		effectStartTimes[id] = Time.realtimeSinceStartup;
+		effectStartTimes[oldestIndex] = Time.realtimeSinceStartup;
 	}
 	
 	private IEnumerator ToggleMusic(string firstSound, string secondSound, float toggleTime){

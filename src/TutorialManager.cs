@@ -90,18 +90,18 @@ public class TutorialManager : MonoBehaviour {
 		using(StringReader stringReader = new StringReader(textAsset.text)){
 			string line;
 			
-			string text = string.Empty;
+			string block = string.Empty;
 			while((line = stringReader.ReadLine()) != null){
 				if(String.IsNullOrEmpty(line)){
-					tutorialTexts.Add(text);
-					text = string.Empty;
+					tutorialTexts.Add(block);
+					block = string.Empty;
 				} else {
-					text += line + "\n";
+					block += line + "\n";
 				}
 			}
 			
-			if(!String.IsNullOrEmpty(text)){
-				tutorialTexts.Add(text);
+			if(!String.IsNullOrEmpty(block)){
+				tutorialTexts.Add(block);
 			}
 		}
 	}
