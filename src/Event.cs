@@ -305,7 +305,7 @@ public class Event
                 return ScreenManager.Instance.GetScreen<MapHaggleScreen>().ChargeExtra(colour, good, arg0, out eventMoney);
             case EventType.Money:
                 // Money events always happen and record their amount for display.
-                GameManager.Instance.Player.GetEventMoney(arg0);
+                GameManager.Instance.Player.AddEventMoney(arg0);
                 eventMoney = arg0;
                 break;
             case EventType.Die:

@@ -57,7 +57,7 @@ public static class JsonExtension
 	  //if the json is a simple list with nothing nested
 	  arg = arg.Replace("{","");
 	  arg = arg.Replace("}","");
-	  arg = arg = arg.Replace("\"", string.Empty);
+	  arg = arg.Replace("\"", string.Empty);
 	  var pairs = arg.Split(',');
 
 	  foreach (string pair in pairs)

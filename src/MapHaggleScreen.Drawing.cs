@@ -53,11 +53,11 @@ public partial class MapHaggleScreen : BaseScreen
         selectedCard = mapCards[colour][good];
 
         // If it is a regular card, or a credit card, add to the time away log
-        if (colour != 2 || !selectedCard.SpecialPayoff)
+        if (colour != BELEGGEN || !selectedCard.SpecialPayoff)
             incomeCards[selectedCard.TimeAway].Add(selectedCard);
 
         // If the card is an investment, add it to our own portfolio
-        if (colour == 2)
+        if (colour == BELEGGEN)
             GameManager.Instance.Player.Investments.Add(selectedCard);
 
         // Totals are recalculated only after the card is added, so the calendar includes it.
@@ -86,7 +86,7 @@ public partial class MapHaggleScreen : BaseScreen
         startMoney = offeredMoney;
 
         // For an investment, ownPay holds the number of stocks owned.
-        if (selectedCard.colour == 2)
+        if (selectedCard.colour == BELEGGEN)
             numStocks = selectedCard.ownPay;
         else if (selectedCard.investTickStart == 0)
             incomeCards[selectedCard.TimeAway].Add(selectedCard);
@@ -104,7 +104,7 @@ public partial class MapHaggleScreen : BaseScreen
         // start from zero.
         passTimeStatus = 0;
         chosenColour = -1;
-        soundsPlayed = 0;
+        cardsPaid = 0;
 
         turnProfit = 0;
         turnDebt = 0;
@@ -163,7 +163,7 @@ public partial class MapHaggleScreen : BaseScreen
             GUIUtility.RotateAroundPivot(angle, pos);
             GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
 
-            GUI.DrawTexture(new Rect(x1, y1, length, 3), line);
+            GUI.DrawTexture(new Rect(x1, y1, length, GRAPH_LINE_THICKNESS), line);
 
             GUI.matrix = backup;
 
@@ -222,7 +222,7 @@ public partial class MapHaggleScreen : BaseScreen
                 GUIUtility.RotateAroundPivot(angle, pos);
                 GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
 
-                GUI.DrawTexture(new Rect(x1, y1, length, 3), line);
+                GUI.DrawTexture(new Rect(x1, y1, length, GRAPH_LINE_THICKNESS), line);
 
                 GUI.matrix = backup;
 
@@ -255,7 +255,7 @@ public partial class MapHaggleScreen : BaseScreen
         // One month occupies a twelfth of the screen width; offset slides the strip by a fraction
         // of a month while updateCalenderTimer runs from 0 to 1.
         float viewOffset = SCREEN_SIZE.x / 12f;
-        float offset = viewOffset * (updateCalenderTimer / 1f);
+        float offset = viewOffset * updateCalenderTimer;
 
         // The calendar strip is drawn twice, the second copy 960 to the right, so the months after
         // December continue into January while the strip scrolls.
@@ -292,8 +292,8 @@ public partial class MapHaggleScreen : BaseScreen
         Color backupColour = GUI.color;
         // If the current highest amount is about zero the previous one is used, so bars keep a
         // scale while the values update; when both are zero no bars are drawn.
-        float highestA = Mathf.Abs(highestAmount) > 0.01f ? highestAmount : Mathf.Abs(oldHighestAmount) > 0.01f ? oldHighestAmount : 0;
-        if (highestA > 0.0f)
+        float graphHighest = Mathf.Abs(highestAmount) > 0.01f ? highestAmount : Mathf.Abs(oldHighestAmount) > 0.01f ? oldHighestAmount : 0;
+        if (graphHighest > 0.0f)
         {
             for (int i = 0; i < incomes.Length; ++i)
             {
@@ -395,10 +395,10 @@ public partial class MapHaggleScreen : BaseScreen
         dagwaardeText.Render();
         posessionText.Render();
 
-        GUIWrapper guiWrapper = mapPeople[selectedCard.colour][selectedCard.good];
+        GUIWrapper detail = mapPeople[selectedCard.colour][selectedCard.good];
 
-        guiWrapper.Render(new Vector2(73, 169));
-        DrawReputation(new Vector2(guiWrapper.lastDrawRect.x + 1, guiWrapper.lastDrawRect.y + guiWrapper.lastDrawRect.height - repBarFill.size.y - 1), repBarFill);
+        detail.Render(new Vector2(73, 169));
+        DrawReputation(new Vector2(detail.lastDrawRect.x + 1, detail.lastDrawRect.y + detail.lastDrawRect.height - repBarFill.size.y - 1), repBarFill);
         
         yes.Enabled = true;
         yes.Render(new Vector2(investBack.lastDrawRect.x + investBack.lastDrawRect.width + 10.0f, investBack.lastDrawRect.y + investBack.lastDrawRect.height - yes.size.y - 5f));
@@ -460,11 +460,11 @@ public partial class MapHaggleScreen : BaseScreen
         kredietText.Render();
 
         // Rendering the developer/lender image
-        GUIWrapper guiWrapper = mapPeople[selectedCard.colour][selectedCard.good];
-        guiWrapper.Render(new Vector2(69, 161));
+        GUIWrapper detail = mapPeople[selectedCard.colour][selectedCard.good];
+        detail.Render(new Vector2(69, 161));
 
         // Rendering the reputation bar
-        DrawReputation(new Vector2(guiWrapper.lastDrawRect.x + 1, guiWrapper.lastDrawRect.y + guiWrapper.lastDrawRect.height - repBarFill.size.y - 1), repBarFill);
+        DrawReputation(new Vector2(detail.lastDrawRect.x + 1, detail.lastDrawRect.y + detail.lastDrawRect.height - repBarFill.size.y - 1), repBarFill);
 
         // Rendering the accept button
         yes.Enabled = offeredMoney > 0;
@@ -801,28 +801,28 @@ public partial class MapHaggleScreen : BaseScreen
         for (int i = 0, endPoint = Mathf.Min(passTimeStatus == 3 ?
              (int)updateThumbTimer + 1 : passTimeStatus > 3 ? incomeCards[0].Count : 0, incomeCards[0].Count); i < endPoint; ++i)
         {
-            GUIWrapper guiWrapper = inThumbs[incomeCards[0][i].colour][incomeCards[0][i].good];
+            GUIWrapper thumb = inThumbs[incomeCards[0][i].colour][incomeCards[0][i].good];
 
             // Get the scale of the cards
             float newScale = Mathf.Max(i == endPoint - 1 && (int)updateThumbTimer < incomeCards[0].Count 
                 && passTimeStatus == 3 ? Mathf.Repeat(updateThumbTimer, 1.0f) : 1.0f, 0.001f);
 
             // Calculate the position of the card being rendered
-            Vector2 position = new Vector2(191 + (i % 3) * (guiWrapper.size.x + 14), 276 + inScrollPos + (i / 3) * (guiWrapper.size.y + 8));
+            Vector2 position = new Vector2(191 + (i % 3) * (thumb.size.x + 14), 276 + inScrollPos + (i / 3) * (thumb.size.y + 8));
 
             // Scale the card from its middle
             Matrix4x4 originalMatrix = GUI.matrix;
             {
-                GUIUtility.ScaleAroundPivot(new Vector2(newScale, newScale), new Vector2(position.x + guiWrapper.size.x * 0.5f,
-                    position.y + guiWrapper.size.y * 0.5f));
+                GUIUtility.ScaleAroundPivot(new Vector2(newScale, newScale), new Vector2(position.x + thumb.size.x * 0.5f,
+                    position.y + thumb.size.y * 0.5f));
             
                 // Render the card
-                guiWrapper.Render(position, 1.0f, new Rect(171, 263, (guiWrapper.size.x + 14) * 3 + 50.0f, 295));
+                thumb.Render(position, 1.0f, new Rect(171, 263, (thumb.size.x + 14) * 3 + 50.0f, 295));
 
                 // Render reputation bar fill when the card has been inserted into the stock market
                 if (passTimeStatus >= 5)
                 {
-                    Vector2 barPos = new Vector2(guiWrapper.lastDrawRect.x + 1, guiWrapper.lastDrawRect.y + guiWrapper.size.y - repBarFillSmall.size.y - 1);
+                    Vector2 barPos = new Vector2(thumb.lastDrawRect.x + 1, thumb.lastDrawRect.y + thumb.size.y - repBarFillSmall.size.y - 1);
                     // The fill grows with updateThumbTimer minus 1, clamped to 0..1, so it starts
                     // a second later and reaches the card's InvestTrust percentage.
                     repBarFillSmall.Render(barPos, new Rect(barPos.x, 263, (float)(repBarFillSmall.size.x *
@@ -832,8 +832,8 @@ public partial class MapHaggleScreen : BaseScreen
 
                 // Calculate the pay off string size, so it can be position in the center underneath the card
                 float payOffTextSize = GUI.skin.label.CalcSize(new GUIContent("f " + incomeCards[0][i].PayOff + ",-")).x;
-                GUIWrapper.Label(new Rect(guiWrapper.lastDrawRect.x + guiWrapper.size.x * 0.5f - payOffTextSize * 0.5f, guiWrapper.lastDrawRect.y - 1,
-                    100, 35), "f " + incomeCards[0][i].PayOff + ",-", 1.0f, new Rect(171, 263, (guiWrapper.size.x + 14) * 3 + 50.0f, 295));
+                GUIWrapper.Label(new Rect(thumb.lastDrawRect.x + thumb.size.x * 0.5f - payOffTextSize * 0.5f, thumb.lastDrawRect.y - 1,
+                    100, 35), "f " + incomeCards[0][i].PayOff + ",-", 1.0f, new Rect(171, 263, (thumb.size.x + 14) * 3 + 50.0f, 295));
             }
             // Restore the card position after changing it's size
             GUI.matrix = originalMatrix;

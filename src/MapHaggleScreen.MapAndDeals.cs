@@ -417,16 +417,16 @@ public partial class MapHaggleScreen : BaseScreen
                 {
                     updateThumbTime = outgoCards[0].Count;
                     updateThumbTimer = 0f;
-                    soundsPlayed = 0;
+                    cardsPaid = 0;
                     passTimeStatus++;
                 }
                 else
                 {
-                    if (soundsPlayed == (int)updateThumbTimer)
+                    if (cardsPaid == (int)updateThumbTimer)
                     {
-                        PayOff(soundsPlayed);
+                        PayOff(cardsPaid);
                         SoundManager.Instance.PlaySound("geld_bijstoppen_ok");
-                        soundsPlayed++;
+                        cardsPaid++;
                     }
 
                     break;
@@ -783,7 +783,7 @@ public partial class MapHaggleScreen : BaseScreen
         if (taxCostPos < 0)
             taxCostPos = 12 + taxCostPos;
 
-        int householdCostsPos = HOUSEHOLD_COSTS_MONTH - currentMonth; // Pay household in november
+        int householdCostsPos = HOUSEHOLD_COSTS_MONTH - currentMonth; // Pay household in december
         if (householdCostsPos < 0)
             householdCostsPos = 12 + householdCostsPos;
 
@@ -1159,7 +1159,7 @@ public partial class MapHaggleScreen : BaseScreen
         eventMoney = 0;
 
         // Colour 2 investments cannot be charged extra.
-        if (colour == 2)
+        if (colour == BELEGGEN)
             return false;
 
         foreach (NetworkCard card in GameManager.Instance.Player.CalenderInvestments)

@@ -254,7 +254,7 @@ public partial class MapHaggleScreen : BaseScreen
 				statusGraphics[STATUS_DRAW_ORDER[i]][renderIdx].Render();
 		}
 		
-		int tax = CalcIncomeTaxPercentage(-1, GameManager.Instance.Player.IncomeTax);
+		int tax = CalcIncomeTaxLevel(-1, GameManager.Instance.Player.IncomeTax);
 		// The tax level picks one of three graphics in row 1, with thresholds at 2 and 5. Rows 5
 		// to 7 are added cumulatively at levels 4, 6 and 8.
 		if(tax < 2) statusTaxGraphics[1][0].Render();
@@ -821,7 +821,7 @@ public partial class MapHaggleScreen : BaseScreen
 	/// passes through. Between 1.2 and 1.4 it falls back, for example 1.3 gives 1.2 - 0.1 = 1.1.
 	/// From 1.4 on it settles at 1.
 	/// </summary>
-	private float Clamp011(float timer)
+	private float OvershootScale(float timer)
 	{
 		if(timer <= 0f) return 0.01f;
 		if(timer >= 1.4f) return 1f;
@@ -922,7 +922,7 @@ public partial class MapHaggleScreen : BaseScreen
 		// restored at the end so later GUI is not affected.
 		Matrix4x4 oldMatrix = GUI.matrix;
 		GUI.matrix = Matrix4x4.identity;
-        float scaleFactor = Clamp011(tutorialCalenderTimer);
+        float scaleFactor = OvershootScale(tutorialCalenderTimer);
 		// The pivot is at the top centre, so the calendar grows downward from the top edge.
 		GUIUtility.ScaleAroundPivot(new Vector2(1f, scaleFactor), new Vector2(Screen.MID_SCREEN.x, 0f));
 		GUI.DrawTextureWithTexCoords(new Rect(0, 0, Screen.ABSOLUTE_WIDTH, calendar.size.y * Screen.WIDTH_FACTOR), calendar.Visual, calendar.texRect);

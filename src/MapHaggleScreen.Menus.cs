@@ -283,7 +283,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	/// </summary>
 	private void UpdateStatusCosts(bool newGame = false) {
 		if (!newGame) {
-			if (GameManager.Instance.TickCount % 12 != 11 || GameManager.Instance.Player.GetDifficulty < Difficulty.Normal) {
+			if (GameManager.Instance.TickCount % 12 != UPDATE_STATUS_COST_MONTH || GameManager.Instance.Player.GetDifficulty < Difficulty.Normal) {
 				return;
 			}
 			if (GameManager.Instance.Date.Year == 1594) {
@@ -349,10 +349,10 @@ public partial class MapHaggleScreen : BaseScreen {
 			GUI.color = Color.grey;
 		}
 		// The button for the open panel is raised 15 units to mark it as selected.
-		this.investmentsButton.Render(new Vector2(0f, (float)((this.menuState == MapHaggleScreen.MenuState.Investments) ? -15 : 0)), this.tutorialButtonsTimer);
-		this.cardsButton.Render(new Vector2(0f, (float)((this.menuState == MapHaggleScreen.MenuState.Cards) ? -15 : 0)), this.tutorialButtonsTimer);
-		this.statusButton.Render(new Vector2(0f, (float)((this.menuState == MapHaggleScreen.MenuState.Status) ? -15 : 0)), this.tutorialButtonsTimer);
-		this.cashFlowButton.Render(new Vector2(0f, (float)((this.menuState == MapHaggleScreen.MenuState.CashFlow) ? -15 : 0)), this.tutorialButtonsTimer);
+		this.investmentsButton.Render(new Vector2(0f, (this.menuState == MenuState.Investments) ? -15 : 0), this.tutorialButtonsTimer);
+		this.cardsButton.Render(new Vector2(0f, (this.menuState == MenuState.Cards) ? -15 : 0), this.tutorialButtonsTimer);
+		this.statusButton.Render(new Vector2(0f, (this.menuState == MenuState.Status) ? -15 : 0), this.tutorialButtonsTimer);
+		this.cashFlowButton.Render(new Vector2(0f, (this.menuState == MenuState.CashFlow) ? -15 : 0), this.tutorialButtonsTimer);
 		// The menu button only responds when no panel is open, yet it is only drawn while a panel
 		// is open.
 		this.menuButton.Enabled = (this.menuState == MapHaggleScreen.MenuState.None);
@@ -399,7 +399,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			GUI.matrix = Matrix4x4.identity;
 			GUIUtility.RotateAroundPivot(angle, pivot);
 			GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
-			GUI.DrawTexture(new Rect(x1, y1, length, 3f), this.line);
+			GUI.DrawTexture(new Rect(x1, y1, length, GRAPH_LINE_THICKNESS), this.line);
 			GUI.matrix = matrix;
 		}
 		// The label is placed at the height of the last segment's end point; it reads the last
@@ -442,7 +442,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				GUI.matrix = Matrix4x4.identity;
 				GUIUtility.RotateAroundPivot(angle, pivot);
 				GUI.matrix = Screen.DEFAULT_MATRIX * GUI.matrix;
-				GUI.DrawTexture(new Rect(x1, y1, length, 3f), this.line);
+				GUI.DrawTexture(new Rect(x1, y1, length, GRAPH_LINE_THICKNESS), this.line);
 				GUI.matrix = matrix;
 			}
 		} else {

@@ -11,7 +11,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			// Every card due this month is re-filed TimeAway slots ahead, which assumes the slots
 			// shift down by one each tick. Special-payoff stocks drop out here because slot 0 is
 			// cleared afterwards.
-			if (this.incomeCards[0][i].colour != 2 || !this.incomeCards[0][i].SpecialPayoff)
+			if (this.incomeCards[0][i].colour != BELEGGEN || !this.incomeCards[0][i].SpecialPayoff)
 			{
 				this.incomeCards[0][i].investTickStart = this.incomeCards[0][i].TimeAway;
 				// This uses investTickStart just set from TimeAway as the slot index; a TimeAway
@@ -49,9 +49,9 @@ public partial class MapHaggleScreen : BaseScreen {
 		this.outgoCards[card.payTime].Remove(card);
 		this.playerCards.Remove(card);
 		GameManager.Instance.Player.RemoveCreditors(new System.Collections.Generic.List<NetworkCard> { card });
-		foreach (NetworkCard current in GameManager.Instance.Player.CalenderInvestments)
+		foreach (NetworkCard investment in GameManager.Instance.Player.CalenderInvestments)
 		{
-			current.loaners.Remove(card);
+			investment.loaners.Remove(card);
 		}
 	}
 
@@ -61,7 +61,7 @@ public partial class MapHaggleScreen : BaseScreen {
 		for (int i = this.incomeCards[0].Count - 1; i >= 0; i--)
 		{
 			NetworkCard networkCard = this.incomeCards[0][i];
-			if (networkCard.ExpectedPayOff < 0 && networkCard.colour != 2 && networkCard.Available)
+			if (networkCard.ExpectedPayOff < 0 && networkCard.colour != BELEGGEN && networkCard.Available)
 			{
 				this.removeHaggle = true;
 				networkCard.UpdateLoaners();
@@ -97,11 +97,11 @@ public partial class MapHaggleScreen : BaseScreen {
 		{
 			return;
 		}
-		foreach (NetworkCard current in this.incomeCards[0])
+		foreach (NetworkCard income in this.incomeCards[0])
 		{
-			if (current.colour != 2)
+			if (income.colour != BELEGGEN)
 			{
-				GameManager.Instance.Player.IncreaseIncome(current.colour, current.ExpectedPayOff);
+				GameManager.Instance.Player.IncreaseIncome(income.colour, income.ExpectedPayOff);
 			}
 		}
 		// Tax is settled once a year, in May (tick 4 of each 12-tick cycle); income gathered before
@@ -183,9 +183,9 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void UpdateOfferMoney()
 	{
-		foreach (NetworkCard current in this.playerCards)
+		foreach (NetworkCard card in this.playerCards)
 		{
-			current.UpdateOfferMoney();
+			card.UpdateOfferMoney();
 		}
 	}
 
@@ -194,9 +194,9 @@ public partial class MapHaggleScreen : BaseScreen {
 		for (int i = 0; i < this.mapCards.Length; i++)
 		{
 			this.numInvestCount[i] = 0;
-			foreach (NetworkCard current in this.mapCards[i])
+			foreach (NetworkCard card in this.mapCards[i])
 			{
-				if (current.Available)
+				if (card.Available)
 				{
 					this.numInvestCount[i]++;
 				}
@@ -250,7 +250,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			this.UpdateSliderPosition();
 			// The grab area is three times the thumb's size, centred on it, so the small thumb is
 			// easy to catch.
-			if (this.dragCard == null && this.scrollState == 0 && this.miniScrollState == 0 && InputWrapper.InputHold && new Rect(this.slideThumb.lastDrawRect.x - this.slideThumb.lastDrawRect.width * 1f, this.slideThumb.lastDrawRect.y - this.slideThumb.lastDrawRect.height * 1f, this.slideThumb.lastDrawRect.width * 3f, this.slideThumb.lastDrawRect.height * 3f).Contains(InputWrapper.InputPosition))
+			if (this.dragCard == null && this.scrollState == SCROLL_STATE_NONE && this.miniScrollState == SCROLL_STATE_NONE && InputWrapper.InputHold && new Rect(this.slideThumb.lastDrawRect.x - this.slideThumb.lastDrawRect.width * 1f, this.slideThumb.lastDrawRect.y - this.slideThumb.lastDrawRect.height * 1f, this.slideThumb.lastDrawRect.width * 3f, this.slideThumb.lastDrawRect.height * 3f).Contains(InputWrapper.InputPosition))
 			{
 				this.slideMoney = true;
 			}
@@ -270,7 +270,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			float thumbDistance = this.slideOffset - (Screen.MID_SCREEN.x + 8f);
 			float fraction = thumbDistance / 280f;
 			int previousOwnPay = this.ownPay;
-			if (this.selectedCard.colour != 2)
+			if (this.selectedCard.colour != BELEGGEN)
 			{
 				this.ownPay = Mathf.RoundToInt((((GameManager.Instance.Player.Wealth <= 0) ? 0 : GameManager.Instance.Player.Wealth) + this.selectedCard.ownPay) * fraction);
 				// Only the change since the last frame moves between the player and the card, so
@@ -335,7 +335,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	{
 		if (this.dragCard != null)
 		{
-			if (this.miniScrollState != 3 && this.miniScrollState != 0)
+			if (this.miniScrollState != SCROLL_STATE_DRAG && this.miniScrollState != SCROLL_STATE_NONE)
 			{
 				this.miniScrollPos += this.miniScrollSpeed;
 			}
@@ -343,7 +343,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			{
 				// The strip width is the cards plus 7-pixel gaps. Past either end the scroll eases
 				// back, so the content can never rest beyond its bounds.
-				float stripWidth = this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (this.currentPlayedCards.Count - 1) * MapHaggleScreen.OFFSET_BETWEEN_CARDS;
+				float stripWidth = this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (this.currentPlayedCards.Count - 1) * OFFSET_BETWEEN_CARDS;
 				float overflow = stripWidth - this.miniRect.width + 14f;
 				float minScrollPos = -Mathf.Max(0f, overflow);
 				if (this.miniScrollPos < minScrollPos)
@@ -362,7 +362,7 @@ public partial class MapHaggleScreen : BaseScreen {
 		}
 		else
 		{
-			if (this.miniScrollState == 0)
+			if (this.miniScrollState == SCROLL_STATE_NONE)
 			{
 				if (InputWrapper.InputDown)
 				{
@@ -378,13 +378,13 @@ public partial class MapHaggleScreen : BaseScreen {
 						}
 						if (this.miniSlideCard == -1)
 						{
-							this.miniScrollState = 2;
+							this.miniScrollState = SCROLL_STATE_SCROLL;
 						}
 						else
 						{
 							this.pendingCard = this.currentPlayedCards[this.miniSlideCard];
 							this.miniSlideCard = -1;
-							this.miniScrollState = 1;
+							this.miniScrollState = SCROLL_STATE_PENDING;
 						}
 					}
 				}
@@ -399,7 +399,7 @@ public partial class MapHaggleScreen : BaseScreen {
 					this.miniScrollSpeed = Mathf.Lerp(this.miniScrollStartSpeed, 0f, this.miniScrollPerc);
 				}
 			}
-			else if (this.miniScrollState == 2 || this.miniScrollState == 1)
+			else if (this.miniScrollState == SCROLL_STATE_SCROLL || this.miniScrollState == SCROLL_STATE_PENDING)
 			{
 				if (InputWrapper.InputUp)
 				{
@@ -421,7 +421,7 @@ public partial class MapHaggleScreen : BaseScreen {
 					this.miniScrollStartSpeed = InputWrapper.SmoothMovement.x;
 					this.miniScrollPerc = 0f;
 					this.pendingCard = null;
-					this.miniScrollState = 0;
+					this.miniScrollState = SCROLL_STATE_NONE;
 				}
 				else if (!InputWrapper.InputDown)
 				{
@@ -431,17 +431,17 @@ public partial class MapHaggleScreen : BaseScreen {
 						this.dragCard = this.pendingCard;
 						this.RemoveCard(this.currentPlayedCards.IndexOf(this.pendingCard));
 						this.pendingCard = null;
-						this.scrollState = 3;
-						this.miniScrollState = 0;
+						this.scrollState = SCROLL_STATE_DRAG;
+						this.miniScrollState = SCROLL_STATE_NONE;
 					}
 				}
 				// Holding for over half a second without moving turns the press into a drag of
 				// that card; any movement turns it into a scroll instead.
-				if (this.miniScrollState == 1 && InputWrapper.DownTime > 0.5f)
+				if (this.miniScrollState == SCROLL_STATE_PENDING && InputWrapper.DownTime > CHECK_TIME)
 				{
-					if (InputWrapper.SmoothMoveSpeed > 0.0001f || InputWrapper.TotalMovement.magnitude > 5f)
+					if (InputWrapper.SmoothMoveSpeed > MOVE_SPEED_NEEDED || InputWrapper.TotalMovement.magnitude > MAX_MOVEMENT)
 					{
-						this.miniScrollState = 2;
+						this.miniScrollState = SCROLL_STATE_SCROLL;
 					}
 					else
 					{
@@ -456,18 +456,18 @@ public partial class MapHaggleScreen : BaseScreen {
 								break;
 							}
 						}
-						this.miniScrollState = 0;
-						this.scrollState = 3;
+						this.miniScrollState = SCROLL_STATE_NONE;
+						this.scrollState = SCROLL_STATE_DRAG;
 					}
 				}
 			}
-			if (this.miniScrollState != 3 && this.miniScrollState != 0)
+			if (this.miniScrollState != SCROLL_STATE_DRAG && this.miniScrollState != SCROLL_STATE_NONE)
 			{
 				this.miniScrollPos += this.miniScrollSpeed;
 			}
 			else
 			{
-				float stripWidth = this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (this.currentPlayedCards.Count - 1) * MapHaggleScreen.OFFSET_BETWEEN_CARDS;
+				float stripWidth = this.currentPlayedCards.Count * this.miniColours[0][0].size.x + (this.currentPlayedCards.Count - 1) * OFFSET_BETWEEN_CARDS;
 				float overflow = stripWidth - this.miniRect.width + 14f;
 				float minScrollPos = -Mathf.Max(0f, overflow);
 				if (this.miniScrollPos < minScrollPos)
@@ -488,7 +488,7 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void UpdateNetworkCards()
 	{
-		if (this.scrollState == 0)
+		if (this.scrollState == SCROLL_STATE_NONE)
 		{
 			if (InputWrapper.InputDown)
 			{
@@ -506,13 +506,13 @@ public partial class MapHaggleScreen : BaseScreen {
 					}
 					if (this.slideCard == -1)
 					{
-						this.scrollState = 2;
+						this.scrollState = SCROLL_STATE_SCROLL;
 					}
 					else
 					{
 						this.pendingCard = this.playerCards[this.slideCard];
 						this.slideCard = -1;
-						this.scrollState = 1;
+						this.scrollState = SCROLL_STATE_PENDING;
 					}
 				}
 			}
@@ -528,11 +528,11 @@ public partial class MapHaggleScreen : BaseScreen {
 				this.scrollSpeed = Mathf.Lerp(this.scrollStartSpeed, 0f, this.scrollPerc);
 			}
 		}
-		else if (this.scrollState == 2 || this.scrollState == 1)
+		else if (this.scrollState == SCROLL_STATE_SCROLL || this.scrollState == SCROLL_STATE_PENDING)
 		{
 			if (InputWrapper.InputUp)
 			{
-				if (this.scrollState == 1 && InputWrapper.SmoothMoveSpeed < 0.0001f && InputWrapper.TotalMovement.magnitude < 5f)
+				if (this.scrollState == SCROLL_STATE_PENDING && InputWrapper.SmoothMoveSpeed < MOVE_SPEED_NEEDED && InputWrapper.TotalMovement.magnitude < MAX_MOVEMENT)
 				{
 					for (int j = 0; j < this.playerCards.Count; j++)
 					{
@@ -552,7 +552,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				}
 				this.scrollStartSpeed = InputWrapper.SmoothMovement.x;
 				this.scrollPerc = 0f;
-				this.scrollState = 0;
+				this.scrollState = SCROLL_STATE_NONE;
 				this.dragCard = null;
 				this.pendingCard = null;
 			}
@@ -563,14 +563,14 @@ public partial class MapHaggleScreen : BaseScreen {
 				{
 					this.dragCard = this.pendingCard;
 					this.pendingCard = null;
-					this.scrollState = 3;
+					this.scrollState = SCROLL_STATE_DRAG;
 				}
 			}
-			if (this.scrollState == 1 && InputWrapper.DownTime > 0.5f)
+			if (this.scrollState == SCROLL_STATE_PENDING && InputWrapper.DownTime > CHECK_TIME)
 			{
-				if (InputWrapper.SmoothMoveSpeed > 0.0001f || InputWrapper.TotalMovement.magnitude > 5f)
+				if (InputWrapper.SmoothMoveSpeed > MOVE_SPEED_NEEDED || InputWrapper.TotalMovement.magnitude > MAX_MOVEMENT)
 				{
-					this.scrollState = 2;
+					this.scrollState = SCROLL_STATE_SCROLL;
 				}
 				else
 				{
@@ -583,11 +583,11 @@ public partial class MapHaggleScreen : BaseScreen {
 							break;
 						}
 					}
-					this.scrollState = 3;
+					this.scrollState = SCROLL_STATE_DRAG;
 				}
 			}
 		}
-		else if (this.scrollState == 3)
+		else if (this.scrollState == SCROLL_STATE_DRAG)
 		{
 			if (InputWrapper.InputUp)
 			{
@@ -595,9 +595,9 @@ public partial class MapHaggleScreen : BaseScreen {
 				{
 					if (InputWrapper.InputPosition.y < 171f || this.miniRect.Contains(InputWrapper.InputPosition))
 					{
-						// lastIndex 1 means the dragged card is already listed as a hover preview,
+						// dragPreviewAdded 1 means the dragged card is already listed as a hover preview,
 						// so it must not be added twice on release.
-						if (this.lastIndex == 0)
+						if (this.dragPreviewAdded == 0)
 						{
 							this.outgoCards[(this.dragCard.loanTickStart == 0) ? this.dragCard.payTime : this.dragCard.loanTickStart].Add(this.dragCard);
 							this.offeredMoney += this.dragCard.OfferMoney;
@@ -614,40 +614,40 @@ public partial class MapHaggleScreen : BaseScreen {
 					this.dragCard = null;
 				}
 				this.slideCard = -1;
-				this.lastIndex = 0;
-				this.scrollState = 0;
+				this.dragPreviewAdded = 0;
+				this.scrollState = SCROLL_STATE_NONE;
 			}
 			else
 			{
 				if ((InputWrapper.InputPosition.y < 171f || this.miniRect.Contains(InputWrapper.InputPosition)) && this.dragCard != null)
 				{
-					if (this.lastIndex == 0)
+					if (this.dragPreviewAdded == 0)
 					{
 						this.outgoCards[(this.dragCard.loanTickStart == 0) ? this.dragCard.payTime : this.dragCard.loanTickStart].Add(this.dragCard);
 						this.offeredMoney += this.dragCard.OfferMoney;
 						this.UpdateIncomesOutgoes();
 						SoundManager.Instance.PlaySound("kaart_hover_statistieken");
-						this.lastIndex = 1;
+						this.dragPreviewAdded = 1;
 					}
 				}
-				else if (this.dragCard != null && this.lastIndex != 0)
+				else if (this.dragCard != null && this.dragPreviewAdded != 0)
 				{
 					// Moving the card back out of the drop area undoes the hover preview exactly,
 					// using the same slot choice that added it.
 					this.outgoCards[(this.dragCard.loanTickStart == 0) ? this.dragCard.payTime : this.dragCard.loanTickStart].Remove(this.dragCard);
 					this.offeredMoney -= this.dragCard.OfferMoney;
 					this.UpdateIncomesOutgoes();
-					this.lastIndex = 0;
+					this.dragPreviewAdded = 0;
 				}
 			}
 		}
-		if (this.scrollState != 3 && this.scrollState != 0)
+		if (this.scrollState != SCROLL_STATE_DRAG && this.scrollState != SCROLL_STATE_NONE)
 		{
 			this.scrollPos += this.scrollSpeed;
 		}
 		else
 		{
-			float stripWidth = this.playerCards.Count * this.networkPeople[0][0].size.x + (this.playerCards.Count - 1) * MapHaggleScreen.OFFSET_BETWEEN_CARDS;
+			float stripWidth = this.playerCards.Count * this.networkPeople[0][0].size.x + (this.playerCards.Count - 1) * OFFSET_BETWEEN_CARDS;
 			float overflow = stripWidth - (Screen.WIDTH + Screen.SCREEN_OFFSET_FACTOR.x * 2f) + 20f;
 			if (this.scrollPos < -Mathf.Max(0f, overflow))
 			{
@@ -788,9 +788,9 @@ public partial class MapHaggleScreen : BaseScreen {
 			}
 			else
 			{
-				if (!this.slideMoney && this.scrollState == 0 && this.miniScrollState == 0)
+				if (!this.slideMoney && this.scrollState == SCROLL_STATE_NONE && this.miniScrollState == SCROLL_STATE_NONE)
 				{
-					if (this.selectedCard.colour != 2)
+					if (this.selectedCard.colour != BELEGGEN)
 					{
 						if (this.offeredMoney > 0 || this.numStocks > 0)
 						{
@@ -822,7 +822,7 @@ public partial class MapHaggleScreen : BaseScreen {
 				}
 				this.UpdateNetworkCards();
 				this.UpdateMiniScroll();
-				if (this.selectedCard.colour != 2)
+				if (this.selectedCard.colour != BELEGGEN)
 				{
 					this.UpdateMoneySlider();
 				}
@@ -882,7 +882,7 @@ public partial class MapHaggleScreen : BaseScreen {
 		{
 			// Stock cards whose payoff is special are never placed on the calendar, so they must
 			// be left out on load as well. This matches the filter in MoveCurrentMonth.
-			if (investment.colour != 2 || !investment.SpecialPayoff)
+			if (investment.colour != BELEGGEN || !investment.SpecialPayoff)
 			{
 				if (investment.investTickStart == 0)
 				{
@@ -953,12 +953,12 @@ public partial class MapHaggleScreen : BaseScreen {
 		int mask = 0;
 		for (int i = 0; i < this.mapCards.Length; i++)
 		{
-			foreach (NetworkCard current in this.mapCards[i])
+			foreach (NetworkCard card in this.mapCards[i])
 			{
 				// Bit position is colour * 9 + good, the same index SetMapCards reads, e.g. colour
 				// 1, good 4 sets bit 13. Save and load only agree while cards are laid out nine
 				// per colour in GameCards.
-				mask |= 1 << (current.colour * 9 + current.good);
+				mask |= 1 << (card.colour * 9 + card.good);
 			}
 		}
 		return mask;
@@ -967,9 +967,9 @@ public partial class MapHaggleScreen : BaseScreen {
 	private int GetPlayerCards()
 	{
 		int mask = 0;
-		foreach (NetworkCard current in this.playerCards)
+		foreach (NetworkCard card in this.playerCards)
 		{
-			mask |= 1 << (current.colour * 9 + current.good);
+			mask |= 1 << (card.colour * 9 + card.good);
 		}
 		return mask;
 	}
@@ -1062,7 +1062,7 @@ public partial class MapHaggleScreen : BaseScreen {
 		return 1;
 	}
 
-	public static int CalcIncomeTaxPercentage(int type, int income)
+	public static int CalcIncomeTaxLevel(int type, int income)
 	{
 		// Returns the index of the first bracket whose threshold exceeds the income, or the count
 		// of brackets when income meets them all. The type argument is not used.

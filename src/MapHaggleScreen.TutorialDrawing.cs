@@ -91,7 +91,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			if(chosenColour == -1)
 			{
 				// Scale
-				float scale = Clamp011(tutorialMapBulkTimer);
+				float scale = OvershootScale(tutorialMapBulkTimer);
 				// The category tile grows from zero to full size around its own centre as the
 				// timer moves from 0 to 1.
 				GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), new Vector2(categories[0].Position.x + categories[0].size.x * 0.5f, categories[0].Position.y + categories[0].size.y * 0.5f));
@@ -127,7 +127,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			break;
 		case 22:
 			// Scale
-			float scaleRed = Clamp011(tutorialMapLuxeTimer);
+			float scaleRed = OvershootScale(tutorialMapLuxeTimer);
 			GUIUtility.ScaleAroundPivot(new Vector2(scaleRed, scaleRed), new Vector2(categories[1].Position.x + categories[1].size.x * 0.5f, categories[1].Position.y + categories[1].size.y * 0.5f));
 
 			// Luxe
@@ -156,7 +156,7 @@ public partial class MapHaggleScreen : BaseScreen {
 			break;
 		case 28:
 			// Scale
-			float scaleGreen = Clamp011(tutorialMapBeleggenTimer);
+			float scaleGreen = OvershootScale(tutorialMapBeleggenTimer);
 			GUIUtility.ScaleAroundPivot(new Vector2(scaleGreen, scaleGreen), new Vector2(categories[2].Position.x + categories[2].size.x * 0.5f, categories[2].Position.y + categories[2].size.y * 0.5f));
 
 			// Beleggen
@@ -187,7 +187,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	{
 		Vector2 pivot = new Vector2(hudWealth.DrawPosition.x + hudWealth.size.x * 0.5f, hudWealth.DrawPosition.y + hudWealth.size.y * 0.5f);
 		
-		float scale = Clamp011(tutorialWealthTimer);
+		float scale = OvershootScale(tutorialWealthTimer);
 		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivot);
 		hudWealth.Render();
 		wealthLabel.TextAbs = "f " + GameManager.Instance.Player.Wealth + ",-";
@@ -200,7 +200,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	{
 		Vector2 pivot = new Vector2(hudDebt.DrawPosition.x + hudDebt.size.x * 0.5f, hudDebt.DrawPosition.y + hudDebt.size.y * 0.5f);
 		
-		float scale = Clamp011(tutorialDebtTimer);
+		float scale = OvershootScale(tutorialDebtTimer);
 		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivot);
 
 		hudDebt.Render();
@@ -214,7 +214,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	{
 		Vector2 pivot = new Vector2(hudDate.DrawPosition.x + hudDate.size.x * 0.5f, hudDate.DrawPosition.y + hudDate.size.y * 0.5f);
 		
-		float scale = Clamp011(tutorialDateTimer);
+		float scale = OvershootScale(tutorialDateTimer);
 		GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), pivot);
 		
 		hudDate.Render();
@@ -228,7 +228,7 @@ public partial class MapHaggleScreen : BaseScreen {
 	{
 		// The label scales around its left edge at mid-height, so it grows to the right instead of
 		// from its centre.
-		GUIUtility.ScaleAroundPivot(new Vector2(Clamp011(tutorialTimeTimer), Clamp011(tutorialTimeTimer)), new Vector2(returnTimeLabel.Position.x, returnTimeLabel.Position.y + returnTimeLabel.Size.y * 0.5f));
+		GUIUtility.ScaleAroundPivot(new Vector2(OvershootScale(tutorialTimeTimer), OvershootScale(tutorialTimeTimer)), new Vector2(returnTimeLabel.Position.x, returnTimeLabel.Position.y + returnTimeLabel.Size.y * 0.5f));
 		// A space is added both here and inside the unit string, so the output has two spaces
 		// before the unit.
 		returnTimeLabel.TextAbs = selectedCard.TimeAway + " " + (LanguageManager.Instance.language == "nl-NL" ? " mnd" : " months");
@@ -239,7 +239,7 @@ public partial class MapHaggleScreen : BaseScreen {
 
 	private void DrawTutorialProfit(bool red = false)
 	{
-		GUIUtility.ScaleAroundPivot(new Vector2(Clamp011(tutorialProfitTimer), Clamp011(tutorialProfitTimer)), new Vector2(projectedProfitLabel.Position.x, projectedProfitLabel.Position.y + projectedProfitLabel.Size.y * 0.5f));
+		GUIUtility.ScaleAroundPivot(new Vector2(OvershootScale(tutorialProfitTimer), OvershootScale(tutorialProfitTimer)), new Vector2(projectedProfitLabel.Position.x, projectedProfitLabel.Position.y + projectedProfitLabel.Size.y * 0.5f));
 		// Profit is a percentage of the offered money; for example, 500 offered at 12 profit gives
 		// f 60.
 		projectedProfitLabel.TextAbs = "f " + Mathf.RoundToInt(offeredMoney*(selectedCard.Profit * .01f)) + ",-";

@@ -77,19 +77,19 @@ public partial class MapHaggleScreen : BaseScreen
                     updateThumbTime = outgoCards[0].Count;
                     updateThumbTimer = 0;
 
-                    soundsPlayed = 0;
+                    cardsPaid = 0;
 
                     passTimeStatus++;
                 }
                 else
                 {
                     //update thumbs
-                    if (soundsPlayed == (int)updateThumbTimer)
+                    if (cardsPaid == (int)updateThumbTimer)
                     {
-                        PayOff(soundsPlayed);
+                        PayOff(cardsPaid);
 
                         SoundManager.Instance.PlaySound("geld_bijstoppen_ok");
-                        soundsPlayed++;
+                        cardsPaid++;
                     }
                     break;
                 }
@@ -125,12 +125,12 @@ public partial class MapHaggleScreen : BaseScreen
                 else
                 {
                     //update thumbs
-                    if (soundsPlayed == (int)updateThumbTimer)
+                    if (cardsPaid == (int)updateThumbTimer)
                     {
-                        this.PayBack(soundsPlayed);
+                        this.PayBack(cardsPaid);
 
                         SoundManager.Instance.PlaySound("geld_afhalen_stop");
-                        soundsPlayed++;
+                        cardsPaid++;
                     }
                     break;
                 }

@@ -137,7 +137,7 @@ public partial class MapHaggleScreen : BaseScreen
     private Rect miniRect;
 
     private int slideCard, miniSlideCard;
-    private int lastIndex;
+    private int dragPreviewAdded;
     private int ownPay;
     private int offeredMoney;
     private int numStocks;
@@ -160,7 +160,7 @@ public partial class MapHaggleScreen : BaseScreen
     private float updateCalenderFlowTimer;
     private byte passTimeStatus;
 
-    private int soundsPlayed;
+    private int cardsPaid;
     private int stocksBought;
     private bool doHaggle, editHaggle, removeHaggle;
     private bool showPasstime, showConfirm;

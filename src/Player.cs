@@ -74,7 +74,7 @@ public class Player {
 
     public void UpdateIncomeTax() {
     	for (int i = 0; i < currentIncomeTax.Length; i++) {
-            currentIncomeTax[i] = MapHaggleScreen.CalcIncomeTaxPercentage(i, totalIncome[i]);
+            currentIncomeTax[i] = MapHaggleScreen.CalcIncomeTaxLevel(i, totalIncome[i]);
         }
     }
 
@@ -86,7 +86,7 @@ public class Player {
     public void ResetEventMoney() { 
         eventMoney = 0.0f;
     }
-    public void GetEventMoney(float amount) { eventMoney += amount; }
+    public void AddEventMoney(float amount) { eventMoney += amount; }
 
     public void SaveMonthWealth(float monthTotalWealth) {
         // Tick counts from 1, so month 1 is stored at index 0; calling this at tick 0 would index

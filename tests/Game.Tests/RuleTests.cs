@@ -132,7 +132,7 @@ public class RuleTests
 
     [Fact]
     public void IncomeTaxBracketsRaiseNextYearsRate() {
-        Assert.Equal(new[] { 0, 1, 1, 7, 8, 8 }, new[] { 249, 250, 499, 9999, 10000, 50000 }.Select(income => MapHaggleScreen.CalcIncomeTaxPercentage(0, income)));
+        Assert.Equal(new[] { 0, 1, 1, 7, 8, 8 }, new[] { 249, 250, 499, 9999, 10000, 50000 }.Select(income => MapHaggleScreen.CalcIncomeTaxLevel(0, income)));
         Player player = new Player();
         player.IncreaseIncome(0, 600);
         player.IncreaseIncome(1, 300);
